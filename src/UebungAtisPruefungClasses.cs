@@ -1,0 +1,33 @@
+    public class atispruefungdetails
+    {
+    public AtisClass pruefung { get; set; }
+    public int bestanden { get; set; }
+    public pruefungstatus status { get; set; }
+    /// <summary>
+    /// Initialized inline so answers is never null on a freshly created instance.
+    /// </summary>
+    public AtisPruefungAnswersClass answers = new AtisPruefungAnswersClass();
+    }
+
+/// <summary>
+/// NOTAM exam result; countRight and countWrong are kept separately from the answers array.
+/// </summary>
+public class notampruefungdetails
+{
+    public NotamClass pruefung { get; set; }
+    public int bestanden { get; set; }
+    public pruefungstatus status { get; set; }
+    public string[] answers { get; set; }
+    public string[] correct { get; set; }
+    public int countWrong { get; set; }
+    public int countRight { get; set; }
+}
+
+/// <summary>
+/// Picture exam details carry only the exercise and its status.
+/// </summary>
+public class persgespruefungdetails
+{
+    public PersGespClass pruefung { get; set; }
+    public pruefungstatus status { get; set; }
+}
