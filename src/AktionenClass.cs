@@ -21,3 +21,23 @@ public class AktionenClass
         set;
     }
 }
+
+/// <summary>
+/// The steps a script's action queue can hold.
+/// </summary>
+public enum Commands
+{
+    Wait,
+    Play,
+    Solve,
+    Next,
+    Shuffle,
+    DisplayDescription,
+    DisplayQuestionCount,
+    ShowAnswers,
+    EnableButtons,
+    ResetData,
+    SetData,
+    DisplayText1,
+    DisplayText2
+}

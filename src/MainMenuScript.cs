@@ -107,7 +107,7 @@ public class MainMenuScript : MonoBehaviour
             if (!w1.text.Contains("ERROR"))
             {
                 var result = JsonConvert.DeserializeObject<ProgramUpdateResultClass>(w1.text);
-                if (result.Updatestate == UpdateResultEnum.UpdateAvailable)
+                if (result.Updatestate == UpdateStates.UpdateAvailable)
                 {
                     UpdateMessageBox.GetComponent<UpdateMessageBoxScript>().Setdata(result);
                     UpdateMessageBox.SetActive(true);

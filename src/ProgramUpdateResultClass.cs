@@ -7,3 +7,9 @@ public class ProgramUpdateResultClass
     public string UpdateMessage { get; set; }
     public string UpdateLink { get; set; }
 }
+
+public enum UpdateStates
+{
+    NoUpdateAvailable,
+    UpdateAvailable
+}

@@ -106,7 +106,7 @@ public class PruefungAnleitungScript : MonoBehaviour
         {
             LBAMode = _lbaMode,
             Pruefungsdatum = DateTime.Now,
-            status = pruefungstatus.notstarted,
+            status = (int)pruefungstatus.notstarted,
             nr = Guid.NewGuid().ToString()
         };
 

@@ -31,3 +31,19 @@ public class persgespruefungdetails
     public PersGespClass pruefung { get; set; }
     public pruefungstatus status { get; set; }
 }
+
+/// <summary>
+/// Multiple choice exam question; ox and correctRandomPosition keep the shuffled order for the review.
+/// </summary>
+public class mcpruefungdetails
+{
+    public MultipleChoicesClass pruefung { get; set; }
+    public int bestanden { get; set; }
+    public pruefungstatus status { get; set; }
+    /// <summary>
+    /// On-screen position of the pressed answer, -1 until one is pressed.
+    /// </summary>
+    public int selectedAnswer = -1;
+    public int[] ox { get; set; }
+    public int correctRandomPosition { get; set; }
+}
