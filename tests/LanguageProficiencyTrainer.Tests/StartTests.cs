@@ -19,4 +19,14 @@ public class StartTests : HostTest
         main.BackButtonClicked();
         Assert.True(EngineHost.QuitRequested);
     }
+
+    [Fact]
+    public void StartOfflineKeepsOnlineTextAndOpensLicencePanel()
+    {
+        var main = MainScene.Build();
+        Until(() => main.LicenceKeyPanel.activeInHierarchy, 5);
+
+        Assert.Equal("Offline", main.OnlineText.text);
+        Assert.False(main.IsOnline);
+    }
 }

@@ -32,6 +32,7 @@ public abstract class HostTest : IDisposable
     protected void StartServer(string newestVersion = "1.0.0")
     {
         int port = FreePort();
+        _server?.Close();
         _server = LicenceServer.Start(port, newestVersion, "http://localhost:" + port + "/download");
         Environment.SetEnvironmentVariable("TRAINER_SERVER_URL", "http://127.0.0.1:" + port + "/");
     }
