@@ -139,6 +139,7 @@ public class PersGespScript : MonoBehaviour
             LoadPictureDetails();
         }
         ResetData();
+        _pruefungsmode = false;
 
         _data = question;
 
@@ -182,10 +183,10 @@ public class PersGespScript : MonoBehaviour
 
     public void StartPruefung(PruefungClass pc)
     {
-        _pruefungsmode = true;
         _pruefungClass = pc;
         _pruefungClass.persgesptest.status = pruefungstatus.started;
         StartTest(pc.persgesptest.pruefung);
+        _pruefungsmode = true;
     }
 
     public void NextButtonPressed()
