@@ -21,12 +21,17 @@ public class StartTests : HostTest
     }
 
     [Fact]
-    public void StartOfflineKeepsOnlineTextAndOpensLicencePanel()
+    public void PlayerOfflineShowsVersionKeepsOnlineTextAndEndsOnLicencePanel()
     {
-        var main = MainScene.Build();
-        Until(() => main.LicenceKeyPanel.activeInHierarchy, 5);
+        var output = new System.IO.StringWriter();
+        var console = System.Console.Out;
+        System.Console.SetOut(output);
+        Program.Main(new[] { "0.5" });
+        System.Console.SetOut(console);
+        EngineHost.RealTime = false;
 
-        Assert.Equal("Offline", main.OnlineText.text);
-        Assert.False(main.IsOnline);
+        Assert.Contains("Version: Language Proficiency Trainer - Version " + Application.version, output.ToString());
+        Assert.DoesNotContain("Online: Online", output.ToString());
+        Assert.EndsWith("Window: LicenceKeyPanel\nVersion: Language Proficiency Trainer - Version " + Application.version + "\nOnline: Offline\nLicence: Nicht lizenziert\n", output.ToString());
     }
 }
