@@ -168,17 +168,9 @@ public static class GlobalFunctions
         get { return GUIUtility.systemCopyBuffer ?? ""; }
     }
 
-    /// <summary>
-    /// The product version; shortVersion keeps only major and minor, e.g. "1.0".
-    /// </summary>
     public static string GetVersion(bool shortVersion)
     {
-        var version = Application.version;
-        if (shortVersion)
-        {
-            version = string.Join(".", version.Split('.').Take(2));
-        }
-        return version;
+        return Application.version;
     }
 
     /// <summary>

@@ -195,10 +195,6 @@ namespace UnityEngine
                     if (!RealTime)
                         w.Wait();
                     return w.isDone;
-                case AsyncOperation op:
-                    return op.isDone;
-                case Coroutine inner:
-                    return inner.done;
                 default:
                     return true;
             }
@@ -248,11 +244,6 @@ namespace UnityEngine
             b.live = live;
             if (live)
             {
-                if (!b.awoken)
-                {
-                    b.awoken = true;
-                    Send(b, "Awake");
-                }
                 Send(b, "OnEnable");
             }
             else
@@ -326,9 +317,7 @@ namespace UnityEngine
         {
             try
             {
-                // IEnumerator Start() and the like run as coroutines.
-                if (method.Invoke(b, null) is IEnumerator routine && b is MonoBehaviour m)
-                    m.StartCoroutine(routine);
+                method.Invoke(b, null);
             }
             catch (TargetInvocationException e)
             {

@@ -275,7 +275,6 @@ namespace UnityEngine
         private bool _enabled = true;
         // Whether OnEnable was called last, not OnDisable.
         [NonSerialized] internal bool live;
-        [NonSerialized] internal bool awoken;
         [NonSerialized] internal bool started;
 
         public bool enabled
@@ -303,8 +302,8 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         /// <summary>
-        /// Runs the routine up to its first yield now; yield null waits a frame, a WWW or an
-        /// AsyncOperation until it is done. It stops when the object is deactivated or destroyed.
+        /// Runs the routine up to its first yield now; yield null waits a frame, a WWW until
+        /// it is done. It stops when the object is deactivated or destroyed.
         /// </summary>
         public Coroutine StartCoroutine(IEnumerator routine)
         {
