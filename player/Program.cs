@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -11,9 +13,11 @@ using UnityEngine.UI;
 /// </summary>
 public static class MainScene
 {
+    public const string Name = "MainScene";
+
     /// <summary>
     /// Builds the scene inactive under the root "Canvas", then activates it, so every OnEnable runs
-    /// after the wiring. Everything is reachable through the returned script's public fields.
+    /// after the wiring. The returned script reaches the main menu, whose buttons open every other window.
     /// </summary>
     public static MainMenuScript Build()
     {
@@ -59,6 +63,7 @@ public static class MainScene
 
         BuildSetupWindow(main.SetupWindow);
         BuildLicenceKeyPanel(main, eventSystem, Child(root, "LoadingWindow", false));
+        BuildExerciseWindows(main, root);
 
         root.SetActive(true);
         return main;
@@ -125,6 +130,143 @@ public static class MainScene
         licence.CorrectWrongIconManualActivation = Child(frame, "CorrectWrongIconManualActivation").AddComponent<Image>();
     }
 
+    /// <summary>
+    /// The exercise, exam and history windows: every window under the canvas, the prefabs under an
+    /// inactive holder, each script's public fields filled with child objects of the types they need,
+    /// and the windows joined as the inspector joins them. The main menu's buttons open the entry windows.
+    /// </summary>
+    private static void BuildExerciseWindows(MainMenuScript main, GameObject root)
+    {
+        var prefabs = new GameObject("Prefabs");
+        prefabs.SetActive(false);
+        var uebung = Part<SetUebungContentScript>(prefabs, "UebungPrefab");
+        uebung.gameObject.AddComponent<Button>().onClick.AddListener(uebung.ButtonPressed);
+        var text = Part<Text>(prefabs, "TextPrefab").gameObject;
+        var line = Part<Transform>(prefabs, "LinePrefab").gameObject;
+
+        var mcOptions = Window<MultipleChoiceOptions>(root);
+        var mcAnleitung = Window<MultipleChoiceAnleitung>(root);
+        var mc = Window<MultipleChoiceScript>(root);
+        var mcDescription = Window<MultipleChoiceDescriptionScript>(root);
+        mcOptions.UebungPrefab = uebung.gameObject;
+        mcOptions.MultipleChoiceAnleitungWindow = mcAnleitung.gameObject;
+        mcOptions.PlayerPrefNameAusgewaehlt = "mc_ausgewaehlt";
+        mcAnleitung.MultipleChoiceWindow = mc.gameObject;
+        mc.MultipleChoiceOptionsWindow = mcOptions.gameObject;
+        mc.MultipleChoiceDescriptionWindow = mcDescription.gameObject;
+
+        var notamOptions = Window<NotamOptions>(root);
+        var notamAnleitung = Window<NotamAnleitung>(root);
+        var notam = Window<NotamScript>(root);
+        var notamDescription = Window<NotamDescriptionScript>(root);
+        notamOptions.UebungPrefab = uebung.gameObject;
+        notamOptions.NotamAnleitungWindow = notamAnleitung.gameObject;
+        notamOptions.PlayerPrefNameAusgewaehlt = "notam_ausgewaehlt";
+        notamAnleitung.NotamWindow = notam.gameObject;
+        notam.NotamOptionsWindow = notamOptions.gameObject;
+        notam.TextPrefab = notamDescription.TextPrefab = text;
+        notam.LinePrefab = notamDescription.LinePrefab = line;
+        notam.ButtonPrefab = Part<DropDownButton>(prefabs, "DropDownPrefab").gameObject;
+        notamDescription.ButtonPrefab = Part<ResultDropDownButtonScript>(prefabs, "ResultDropDownPrefab").gameObject;
+
+        var atisOptions = Window<AtisOptions>(root);
+        var atisAnleitung = Window<AtisAnleitung>(root);
+        var atis = Window<AtisScript>(root);
+        var atisDescription = Window<AtisDescriptionScript>(root);
+        atisOptions.UebungPrefab = uebung.gameObject;
+        atisOptions.AtisAnleitungWindow = atisAnleitung.gameObject;
+        atisOptions.PlayerPrefNameAusgewaehlt = "atis_ausgewaehlt";
+        atisAnleitung.AtisWindow = atis.gameObject;
+        atis.AtisOptionsWindow = atisOptions.gameObject;
+
+        var persGespOptions = Window<PersGespOptions>(root);
+        var persGespAnleitung = Window<PersGespAnleitung>(root);
+        var persGesp = Window<PersGespScript>(root);
+        persGespOptions.UebungPrefab = uebung.gameObject;
+        persGespOptions.PersGespAnleitungWindow = persGespAnleitung.gameObject;
+        persGespOptions.PlayerPrefNameAusgewaehlt = "pictures_ausgewaehlt";
+        persGespAnleitung.PersGespWindow = persGesp.gameObject;
+        persGesp.PersGespOptionsWindow = persGespOptions.gameObject;
+
+        var modus = Window<pruefungmodusscript>(root);
+        var pruefungAnleitung = Window<PruefungAnleitungScript>(root);
+        var pruefung = Window<PruefungScript>(root);
+        var result = Window<PruefungResultScript>(root);
+        var history = Window<PruefungenOptionsScript>(root);
+        modus.PruefungAnleitungsWindow = pruefungAnleitung.gameObject;
+        pruefungAnleitung.PruefungStartScreen = pruefung.gameObject;
+        mc.PruefungStartScreen = atis.PruefungStartScreen = notam.PruefungStartScreen = persGesp.PruefungStartScreen = pruefung.gameObject;
+        pruefung.MultipleChoiceAnleitungScreen = mcAnleitung.gameObject;
+        pruefung.AtisAnleitungScreen = atisAnleitung.gameObject;
+        pruefung.NotamAnleitungScreen = notamAnleitung.gameObject;
+        pruefung.PersGespAnleitungScreen = persGespAnleitung.gameObject;
+        pruefung.PruefungResultScreen = result.gameObject;
+        result.Line1Prefab = Part<Line1Script>(prefabs, "Line1Prefab").gameObject;
+        result.Line2Prefab = Part<Line2Script>(prefabs, "Line2Prefab").gameObject;
+        result.LineHeaderPrefab = Part<LineHeadlineScript>(prefabs, "LineHeaderPrefab").gameObject;
+        result.LineButtonPrefab = Part<LineButtonScript>(prefabs, "LineButtonPrefab").gameObject;
+        result.LineButtonPrefab2 = Part<LineButton2Script>(prefabs, "LineButtonPrefab2").gameObject;
+        result.LineButtonPrefab3 = Part<LineButton3Script>(prefabs, "LineButtonPrefab3").gameObject;
+        result.MultipleChoiceDescriptionWindow = mcDescription.gameObject;
+        result.AtisDescriptionWindow = atisDescription.gameObject;
+        result.NotamDescriptionWindow = notamDescription.gameObject;
+        history.UebungPrefab = uebung.gameObject;
+        history.PruefungAnleitungWindow = modus.gameObject;
+        history.PruefungResultWindow = result.gameObject;
+
+        AddButton(main.MainMenu, "MultipleChoiceButton", () => main.MenuButtonClicked(mcOptions.gameObject));
+        AddButton(main.MainMenu, "AtisButton", () => main.MenuButtonClicked(atisOptions.gameObject));
+        AddButton(main.MainMenu, "NotamButton", () => main.MenuButtonClicked(notamOptions.gameObject));
+        AddButton(main.MainMenu, "PersGespButton", () => main.MenuButtonClicked(persGespOptions.gameObject));
+        AddButton(main.MainMenu, "PruefungButton", () => main.MenuButtonClicked(modus.gameObject));
+        AddButton(main.MainMenu, "PruefungenButton", () => main.MenuButtonClicked(history.gameObject));
+    }
+
+    private static T Window<T>(GameObject root) where T : Component
+    {
+        var window = Part<T>(root, typeof(T).Name, false);
+        window.gameObject.tag = "Window";
+        return window;
+    }
+
+    private static T Part<T>(GameObject parent, string name, bool active = true) where T : Component
+    {
+        var go = Child(parent, name, active);
+        var part = typeof(T) == typeof(Transform) ? go.GetComponent<T>() : go.AddComponent<T>();
+        foreach (var f in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance).Where(f => f.GetValue(part) == null))
+        {
+            var type = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
+            var values = Array.CreateInstance(type, f.FieldType.IsArray ? 4 : 1);
+            for (int i = 0; i < values.Length; i++)
+                values.SetValue(FieldObject(go, f.Name + (f.FieldType.IsArray ? i.ToString() : ""), type), i);
+            f.SetValue(part, f.FieldType.IsArray ? values : values.GetValue(0));
+        }
+        return part;
+    }
+
+    /// <summary>
+    /// A child for one field: a sprite, a component of the field's type, or for a GameObject one
+    /// with an image (the progress bars), a button and a "SelectImage" (the answer options).
+    /// </summary>
+    private static object FieldObject(GameObject parent, string name, Type type)
+    {
+        if (type == typeof(Sprite))
+            return new Sprite { name = name };
+        var go = Child(parent, name);
+        if (type == typeof(GameObject))
+        {
+            go.AddComponent<Image>();
+            go.AddComponent<Button>();
+            Child(go, "SelectImage").AddComponent<Image>();
+            return go;
+        }
+        if (type == typeof(InputField))
+            go.AddComponent<Image>();
+        if (type == typeof(Transform))
+            return go.transform;
+        return typeof(GameObject).GetMethod("AddComponent").MakeGenericMethod(type).Invoke(go, null);
+    }
+
     private static GameObject Child(GameObject parent, string name, bool active = true)
     {
         var go = new GameObject(name);
@@ -162,12 +304,44 @@ public static class MainScene
     }
 }
 
+/// <summary>
+/// The host's part of the loading scene, where the program starts: a loader whose SceneName names
+/// the main scene, which is registered under that name, and a loading canvas whose progress text,
+/// bar and wait button carry LSSAssetsFinder.
+/// </summary>
+public static class LoadingScene
+{
+    public static GameObject Build()
+    {
+        EngineHost.RegisterScene(MainScene.Name, () => MainScene.Build());
+        new GameObject("SceneLoader").AddComponent<LoadSceneScript>().SceneName = MainScene.Name;
+
+        var canvas = new GameObject("LoadingCanvas");
+        canvas.AddComponent<Canvas>();
+        canvas.AddComponent<LSSAssetsFinder>();
+        Part(canvas, "ProgressText").AddComponent<Text>();
+        Part(canvas, "ProgressBar").AddComponent<Image>();
+        var button = Part(canvas, "WaitButton");
+        button.AddComponent<Image>();
+        button.AddComponent<Button>();
+        return canvas;
+    }
+
+    private static GameObject Part(GameObject canvas, string name)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(canvas.transform);
+        go.AddComponent<LSSAssetsFinder>();
+        return go;
+    }
+}
+
 public static class Program
 {
     private static readonly Dictionary<string, string> _printed = new Dictionary<string, string>();
 
     /// <summary>
-    /// Runs the main scene in real time until the program quits, Ctrl+C, or for the seconds given.
+    /// Runs from the loading screen in real time until the program quits, Ctrl+C, or for the seconds given.
     /// </summary>
     public static void Main(string[] args)
     {
@@ -181,10 +355,17 @@ public static class Program
 
         EngineHost.Reset();
         EngineHost.RealTime = true;
-        var main = MainScene.Build();
+        var progress = LoadingScene.Build().transform.GetComponentsInChildren<Text>(true)[0];
+        MainMenuScript main = null;
         while (!EngineHost.QuitRequested && !stopped && EngineHost.Time < seconds)
         {
+            // The main scene is shown from its first frame on, once its Start has run.
+            main = main ?? UnityEngine.Object.FindObjectOfType<MainMenuScript>();
             EngineHost.RunFrame();
+            if (progress.text != "")
+                Print("Loading", progress.text);
+            if (main == null)
+                continue;
             Print("Version", main.VersionsText.text);
             Print("Online", main.OnlineText.text);
             Print("Licence", main.LicenceText.text);
@@ -192,6 +373,8 @@ public static class Program
         }
 
         Console.WriteLine((EngineHost.QuitRequested ? "Quit after " : "Stopped after ") + EngineHost.Time.ToString("0.0", CultureInfo.InvariantCulture) + " s");
+        if (main == null)
+            return;
         Console.WriteLine("Window: " + ShownWindow(main));
         Console.WriteLine("Version: " + main.VersionsText.text);
         Console.WriteLine("Online: " + main.OnlineText.text);
@@ -214,11 +397,9 @@ public static class Program
     private static string ShownWindow(MainMenuScript main)
     {
         var shown = new List<string>();
-        foreach (var window in new[] { main.MainMenu, main.SetupWindow, main.InformationWindow, main.HelpWindow, main.LicenceKeyPanel })
-        {
-            if (window.activeInHierarchy)
-                shown.Add(window.name);
-        }
+        if (main.MainMenu.activeInHierarchy)
+            shown.Add(main.MainMenu.name);
+        shown.AddRange(GameObject.FindGameObjectsWithTag("Window").Select(w => w.name));
         if (main.ErrorMessageBox.activeInHierarchy)
         {
             var error = main.ErrorMessageBox.GetComponent<ErrorMessageBoxScript>();

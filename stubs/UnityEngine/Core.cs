@@ -224,18 +224,23 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// There are no scenes to load: progress goes up by a quarter each frame and the frame after it
-    /// reached 1 the operation is done.
+    /// Progress goes up by a quarter each frame; the frame after it reached 1 the scene the host
+    /// registered is built and the operation is done.
     /// </summary>
     public class AsyncOperation
     {
+        internal Action build;
+
         public float progress { get; private set; }
         public bool isDone { get; private set; }
 
         internal void Advance()
         {
             if (progress >= 1f)
+            {
+                build?.Invoke();
                 isDone = true;
+            }
             else
                 progress = Math.Min(1f, progress + 0.25f);
         }
@@ -249,6 +254,7 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             var op = new AsyncOperation();
+            EngineHost.scenes.TryGetValue(sceneName, out op.build);
             EngineHost.operations.Add(op);
             return op;
         }

@@ -28,6 +28,7 @@ namespace UnityEngine
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<PendingInvoke> invokes = new List<PendingInvoke>();
         internal static readonly List<AsyncOperation> operations = new List<AsyncOperation>();
+        internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         internal static HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         private static HashSet<KeyCode> _keysNextFrame = new HashSet<KeyCode>();
         private static readonly Dictionary<(Type, string), MethodInfo> _methods = new Dictionary<(Type, string), MethodInfo>();
@@ -47,8 +48,14 @@ namespace UnityEngine
 
         private static double FrameLength => 1.0 / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 30);
 
+        // What SceneManager.LoadSceneAsync builds for that scene name.
+        public static void RegisterScene(string name, Action build)
+        {
+            scenes[name] = build;
+        }
+
         /// <summary>
-        /// Starts afresh: no objects, invokes, coroutines or key presses, time 0, the settings as
+        /// Starts afresh: no objects, scenes, invokes, coroutines or key presses, time 0, the settings as
         /// at program start, and PlayerPrefs read again from their (possibly new) folder.
         /// </summary>
         public static void Reset()
@@ -63,6 +70,7 @@ namespace UnityEngine
             coroutines.Clear();
             invokes.Clear();
             operations.Clear();
+            scenes.Clear();
             keysDown.Clear();
             _keysNextFrame.Clear();
             time = 0;

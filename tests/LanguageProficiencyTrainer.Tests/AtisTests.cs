@@ -20,7 +20,7 @@ public class AtisTests : HostTest
     {
         var s = new Szene();
         var atis = new AtisData().Data.First(x => x.nr == 1);
-        Szene.Open(s.AtisOptions);
+        s.Open("AtisButton");
         Frames();
         Assert.Equal(3, Szene.Rows(s.AtisOptions.UebungContentPanel).Length);
 

@@ -14,6 +14,7 @@ public class LicenceTests : HostTest
     private void Start()
     {
         _main = MainScene.Build();
+        Frames();
         Until(() => _main.LicenceKeyPanel.activeInHierarchy, 5);
         _licence = _main.LicenceKeyPanel.GetComponent<LicenceKeyWindowScript>();
         _error = _main.ErrorMessageBox.GetComponent<ErrorMessageBoxScript>();

@@ -5,32 +5,26 @@ using Xunit;
 public class LoadSceneTests : HostTest
 {
     [Fact]
-    public void LoadingScreenShowsProgressThenItsButtonHidesTheCanvas()
+    public void LoadingScreenShowsProgressLoadsMainSceneThenItsButtonHidesTheCanvas()
     {
-        new GameObject("Loader").AddComponent<LoadSceneScript>().SceneName = "Main";
-        var canvas = new GameObject("Canvas");
-        canvas.AddComponent<Canvas>();
-        canvas.AddComponent<LSSAssetsFinder>();
-        T Teil<T>() where T : Component
-        {
-            var go = new GameObject(typeof(T).Name);
-            go.transform.SetParent(canvas.transform);
-            go.AddComponent<LSSAssetsFinder>();
-            return go.AddComponent<T>();
-        }
-        var text = Teil<Text>();
-        var bar = Teil<Image>();
-        var button = Teil<Button>();
-        var buttonImage = button.gameObject.AddComponent<Image>();
+        var canvas = LoadingScene.Build();
+        var text = GlobalFunctions.getChildGameObject(canvas, "ProgressText").GetComponent<Text>();
+        var bar = GlobalFunctions.getChildGameObject(canvas, "ProgressBar").GetComponent<Image>();
+        var button = GlobalFunctions.getChildGameObject(canvas, "WaitButton").GetComponent<Button>();
+        var buttonImage = button.GetComponent<Image>();
 
         Until(() => text.text == "50 %");
         Assert.Equal(0.5f, bar.fillAmount);
         Assert.False(button.gameObject.activeSelf);
+        Assert.Null(Object.FindObjectOfType<MainMenuScript>());
         Until(() => button.gameObject.activeSelf);
         Assert.Equal("100 %", text.text);
         Assert.Equal(new[] { 1f, 1f }, new[] { bar.fillAmount, buttonImage.fillAmount });
+        var main = Object.FindObjectOfType<MainMenuScript>();
+        Until(() => main.LicenceKeyPanel.activeSelf, 5);
 
         button.onClick.Invoke();
         Assert.False(canvas.activeSelf);
+        Assert.True(main.LicenceKeyPanel.activeSelf);
     }
 }

@@ -10,7 +10,7 @@ public class MultipleChoiceTests : HostTest
     public void PracticeRunsFromListToSolvedQuestionAndExplanation()
     {
         var s = new Szene();
-        Szene.Open(s.McOptions);
+        s.Open("MultipleChoiceButton");
         Frames();
         var rows = Szene.Rows(s.McOptions.UebungContentPanel);
         Assert.Equal(10, rows.Length);
@@ -46,7 +46,7 @@ public class MultipleChoiceTests : HostTest
         Assert.Equal(10, new MultipleChoiceData().GetRandomElements(10).Select(x => x.nr).Distinct().Count());
         PlayerPrefs.SetInt("LBAMode", 0);
         var s = new Szene();
-        Szene.Open(s.McOptions);
+        s.Open("MultipleChoiceButton");
         Frames();
         s.McOptions.RandomButtonPressed();
         Frames();

@@ -17,7 +17,7 @@ public class NotamTests : HostTest
 
     private static DropDownButton[] Start(Szene s)
     {
-        Szene.Open(s.NotamOptions);
+        s.Open("NotamButton");
         Frames();
         s.NotamOptions.StartButtonPressed();
         Assert.True(s.NotamAnleitung.gameObject.activeSelf);

@@ -22,7 +22,7 @@ public class PersGespTests : HostTest
     public void PracticeAsksQuestionsWithFollowUpsAndMarksPictureDone()
     {
         var s = new Szene();
-        Szene.Open(s.PersGespOptions);
+        s.Open("PersGespButton");
         Frames();
         var rows = Szene.Rows(s.PersGespOptions.UebungContentPanel);
         Assert.Equal(2, rows.Length);
@@ -49,12 +49,13 @@ public class PersGespTests : HostTest
         var s = new Szene();
         PlayerPrefs.SetInt(PrefNames.PersGespAskCommonQuestions, 0);
         var bild = new PersGespData().Data[0];
-        s.PersGespAnleitung.pruefungData = new PruefungClass { persgesptest = new persgespruefungdetails { pruefung = bild } };
-        Szene.Open(s.PersGespAnleitung);
+        s.Open("PruefungButton");
+        s.Pruefung.PruefungData = new PruefungClass { status = 3, persgesptest = new persgespruefungdetails { pruefung = bild } };
+        s.Pruefung.StartButtonPressed();
         s.PersGespAnleitung.StartButtonPressed();
         Frames();
 
-        Szene.Open(s.PersGespOptions);
+        s.Open("PersGespButton");
         Frames();
         s.PersGespOptions.StartButtonPressed();
         s.PersGespAnleitung.StartButtonPressed();

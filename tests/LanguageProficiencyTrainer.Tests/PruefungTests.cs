@@ -23,7 +23,7 @@ public class PruefungTests : HostTest
     private List<string> Exam(bool lba, int richtig)
     {
         s = new Szene();
-        Szene.Open(s.Modus);
+        s.Open("PruefungButton");
         if (lba) s.Modus.LbaButtonPressed(); else s.Modus.BNetzAButtonPressed();
         s.PruefungAnleitung.StartButtonPressed();
         var teile = new List<string>();
@@ -153,7 +153,7 @@ public class PruefungTests : HostTest
     public void HistoryListsNewestFirstMarksFailedAndShowsThePickedResults()
     {
         s = new Szene();
-        Szene.Open(s.History);
+        s.Open("PruefungenButton");
         Frames();
         Assert.Equal("Es wurden noch keine Prüfungen durchgeführt", s.History.AlternativeText.text);
         Assert.False(s.History.ResultsButton.activeSelf);
@@ -162,8 +162,8 @@ public class PruefungTests : HostTest
         var neu = new PruefungClass { nr = "neu", Pruefungsdatum = new DateTime(2021, 1, 1), LBAMode = 1, mctests = new[] { new mcpruefungdetails() } };
         s.Pruefung.PruefungData = alt;
         s.Pruefung.PruefungData = neu;
-        Szene.Open(s.Modus);
-        Szene.Open(s.History);
+        s.Open("PruefungButton");
+        s.Open("PruefungenButton");
         Frames();
         var rows = Szene.Rows(s.History.UebungContentPanel);
         Assert.Equal(new[] { neu.kurzbeschreibung, alt.kurzbeschreibung }, rows.Select(r => r.Beschreibungstext.text));

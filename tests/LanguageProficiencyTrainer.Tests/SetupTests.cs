@@ -1,17 +1,9 @@
-using System;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 public class SetupTests : HostTest
 {
-    private static void Lizenz(MainMenuScript main, string state)
-    {
-        var f = typeof(MainMenuScript).GetField("_licenceStatus", BindingFlags.NonPublic | BindingFlags.Instance);
-        f.SetValue(main, Enum.Parse(f.FieldType, state));
-    }
-
     private static void Klick(GameObject parent, string button)
     {
         GlobalFunctions.getChildGameObject(parent, button, true).GetComponent<Button>().onClick.Invoke();
@@ -19,38 +11,36 @@ public class SetupTests : HostTest
 
     private static SetupWindow Setup()
     {
-        var main = MainScene.Build();
-        Until(() => main.LicenceKeyPanel.activeSelf, 5);
-        Klick(main.MainMenu, "SetupButton");
-        return main.SetupWindow.GetComponent<SetupWindow>();
+        var s = new Szene();
+        s.Open("SetupButton");
+        return s.Main.SetupWindow.GetComponent<SetupWindow>();
     }
 
     [Fact]
     public void MenuButtonsShowTheirWindowAndBackReturnsOrCloses()
     {
-        var main = MainScene.Build();
-        Lizenz(main, "Valid");
-        Frames();
-        Klick(main.MainMenu, "SetupButton");
-        Assert.True(main.SetupWindow.activeSelf);
-        Assert.False(main.MainMenu.activeSelf);
-        Klick(main.MainMenu, "InformationButton");
-        Assert.True(main.InformationWindow.activeSelf);
-        Assert.False(main.SetupWindow.activeSelf);
-        Klick(main.MainMenu, "HelpButton");
-        Assert.True(main.HelpWindow.activeSelf);
         var s = new Szene();
-        main.MenuButtonClicked(s.McOptions.gameObject);
-        Assert.True(s.McOptions.gameObject.activeInHierarchy);
-        Assert.False(main.HelpWindow.activeSelf);
-
-        main.CloseButton.GetComponent<Button>().onClick.Invoke();
-        Assert.True(main.MainMenu.activeSelf);
-        Assert.False(s.McOptions.gameObject.activeSelf);
+        var main = s.Main;
+        var fenster = new[]
+        {
+            ("SetupButton", main.SetupWindow), ("InformationButton", main.InformationWindow), ("HelpButton", main.HelpWindow),
+            ("MultipleChoiceButton", s.McOptions.gameObject), ("AtisButton", s.AtisOptions.gameObject), ("NotamButton", s.NotamOptions.gameObject),
+            ("PersGespButton", s.PersGespOptions.gameObject), ("PruefungButton", s.Modus.gameObject), ("PruefungenButton", s.History.gameObject)
+        };
+        foreach (var (button, window) in fenster)
+        {
+            s.Open(button);
+            Frames();
+            Assert.True(window.activeInHierarchy);
+            Assert.False(main.MainMenu.activeSelf);
+            main.CloseButton.GetComponent<Button>().onClick.Invoke();
+            Assert.True(main.MainMenu.activeSelf);
+            Assert.False(window.activeSelf);
+        }
         Assert.False(EngineHost.QuitRequested);
 
-        Lizenz(main, "Invalid");
-        Klick(main.MainMenu, "SetupButton");
+        Szene.Lizenz(main, "Invalid");
+        s.Open("SetupButton");
         main.BackButtonClicked();
         Assert.True(EngineHost.QuitRequested);
     }

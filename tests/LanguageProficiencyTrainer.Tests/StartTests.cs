@@ -26,10 +26,11 @@ public class StartTests : HostTest
         var output = new System.IO.StringWriter();
         var console = System.Console.Out;
         System.Console.SetOut(output);
-        Program.Main(new[] { "0.5" });
+        Program.Main(new[] { "1" });
         System.Console.SetOut(console);
         EngineHost.RealTime = false;
 
+        Assert.Contains("Loading: 100 %\n", output.ToString());
         Assert.Contains("Version: Language Proficiency Trainer - Version " + Application.version, output.ToString());
         Assert.DoesNotContain("Online: Online", output.ToString());
         Assert.EndsWith("Window: LicenceKeyPanel\nVersion: Language Proficiency Trainer - Version " + Application.version + "\nOnline: Offline\nLicence: Nicht lizenziert\n", output.ToString());
