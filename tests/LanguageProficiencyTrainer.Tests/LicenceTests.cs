@@ -28,12 +28,6 @@ public class LicenceTests : HostTest
         _licence.EMailAddress.text = "pilot@example.com";
     }
 
-    private void Status(string state)
-    {
-        var f = typeof(MainMenuScript).GetField("_licenceStatus", BindingFlags.NonPublic | BindingFlags.Instance);
-        Feld(_main, "_licenceStatus", Enum.Parse(f.FieldType, state));
-    }
-
     [Fact]
     public void EntryChecksFieldsFillsKeyFromClipboardAndTabs()
     {
@@ -100,7 +94,7 @@ public class LicenceTests : HostTest
         StartServer();
         Start();
         _main.LicenceKeyPanel.SetActive(false);
-        Status("ValidButNotChecked");
+        Szene.Lizenz(_main, "ValidButNotChecked");
         var check = typeof(MainMenuScript).GetMethod("CheckLicenceWWW", BindingFlags.NonPublic | BindingFlags.Instance);
         _main.StartCoroutine((IEnumerator)check.Invoke(_main, new object[] { GlobalFunctions.PrepareWWW("licence/checklicence/ABCD-EFGH-IJKL-MNOP", "POST") }));
         Until(() => _main.ErrorMessageBox.activeSelf, 5);
@@ -116,7 +110,7 @@ public class LicenceTests : HostTest
     {
         StartServer(Application.version);
         Start();
-        Status("Valid");
+        Szene.Lizenz(_main, "Valid");
         Frames(0.5f);
         Assert.False(_main.UpdateMessageBox.activeSelf);
 
