@@ -151,6 +151,7 @@ public static class MainScene
         mcOptions.UebungPrefab = uebung.gameObject;
         mcOptions.MultipleChoiceAnleitungWindow = mcAnleitung.gameObject;
         mcOptions.PlayerPrefNameAusgewaehlt = "mc_ausgewaehlt";
+        mcOptions.PlayerPrefNameScrollrectPosition = "mc_scrollrect";
         mcAnleitung.MultipleChoiceWindow = mc.gameObject;
         mc.MultipleChoiceOptionsWindow = mcOptions.gameObject;
         mc.MultipleChoiceDescriptionWindow = mcDescription.gameObject;
@@ -162,6 +163,7 @@ public static class MainScene
         notamOptions.UebungPrefab = uebung.gameObject;
         notamOptions.NotamAnleitungWindow = notamAnleitung.gameObject;
         notamOptions.PlayerPrefNameAusgewaehlt = "notam_ausgewaehlt";
+        notamOptions.PlayerPrefNameScrollrectPosition = "notam_scrollrect";
         notamAnleitung.NotamWindow = notam.gameObject;
         notam.NotamOptionsWindow = notamOptions.gameObject;
         notam.TextPrefab = notamDescription.TextPrefab = text;
@@ -176,6 +178,7 @@ public static class MainScene
         atisOptions.UebungPrefab = uebung.gameObject;
         atisOptions.AtisAnleitungWindow = atisAnleitung.gameObject;
         atisOptions.PlayerPrefNameAusgewaehlt = "atis_ausgewaehlt";
+        atisOptions.PlayerPrefNameScrollrectPosition = "atis_scrollrect";
         atisAnleitung.AtisWindow = atis.gameObject;
         atis.AtisOptionsWindow = atisOptions.gameObject;
 
@@ -185,6 +188,7 @@ public static class MainScene
         persGespOptions.UebungPrefab = uebung.gameObject;
         persGespOptions.PersGespAnleitungWindow = persGespAnleitung.gameObject;
         persGespOptions.PlayerPrefNameAusgewaehlt = "pictures_ausgewaehlt";
+        persGespOptions.PlayerPrefNameScrollrectPosition = "pictures_scrollrect";
         persGespAnleitung.PersGespWindow = persGesp.gameObject;
         persGesp.PersGespOptionsWindow = persGespOptions.gameObject;
 

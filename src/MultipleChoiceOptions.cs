@@ -70,7 +70,7 @@ public class MultipleChoiceOptions : MonoBehaviour
             toClone.transform.SetParent(UebungContentPanel.transform);
             toClone.transform.localScale = new Vector3(1f, 1f, 1f);
         }
-        UebungScrollrect.normalizedPosition = new Vector2(0, 1);
+        UebungScrollrect.normalizedPosition = new Vector2(0, PlayerPrefs.GetFloat(PlayerPrefNameScrollrectPosition, 1));
         Debug.Log(UebungScrollrect.normalizedPosition);
     }
 

@@ -315,13 +315,16 @@ public class MultipleChoiceScript : MonoBehaviour
 			GlobalFunctions.TweenWindow(null, MultipleChoiceOptionsWindow);
 			return;
 		}
-		// In practice mode the first press solves and drops the remaining steps; the second press
-		// leaves the screen.
+		// In practice mode the first press solves, unless the queue's Solve already did, and drops
+		// the remaining steps; the second press leaves the screen.
 		if (_pruefungsmode == false)
 		{
-			Solve();
+			if (!ErklaerungButton.activeSelf)
+				Solve();
 			if(aktionen.Any())
 				aktionen.Clear();
+			_waitFor = 0;
+			progress.SetActive(false);
 			_finished = true;
 			return;
 		}

@@ -18,6 +18,7 @@ public class NotamDescriptionScript : MonoBehaviour
 	public int MaxContentSize = 500;
 	public Text EnglischNotam;
 	List<CharSizeClass> charSizes = new List<CharSizeClass>();
+	private bool _layoutPending;
 	public GameObject ButtonPrefab;
 	public GameObject BackPruefungStartScreen;
 	private bool _startNow;
@@ -29,6 +30,7 @@ public class NotamDescriptionScript : MonoBehaviour
 		if (charSizes.Any() == false)
 		{
 			CreateChars();
+			_layoutPending = true;
 		}
 	}
 
@@ -55,9 +57,11 @@ public class NotamDescriptionScript : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
 	{
-		// Sizes are read in Update because layout has run only after the first frame; the test row
-		// is then removed.
-		if (charSizes.Any() == false)
+		// Sizes are read in Update from the second frame on, because layout has run only after the
+		// first frame; the test row is then removed.
+		if (_layoutPending)
+			_layoutPending = false;
+		else if (charSizes.Any() == false)
 		{
 			for (int i = 33; i < 123; i++)
 			{
@@ -82,8 +86,9 @@ public class NotamDescriptionScript : MonoBehaviour
 			}
 		}
 
-		// Building waits for a frame so the children destroyed in SetData are gone first.
-		if (_startNow)
+		// Building waits for a frame so the children destroyed in SetData are gone first, and for
+		// the widths.
+		if (_startNow && charSizes.Any())
 		{
 			SetDataInternal();
 		}

@@ -63,7 +63,7 @@ public class NotamOptions : MonoBehaviour
 			newObj.transform.SetParent(UebungContentPanel.transform);
 			newObj.transform.localScale = new Vector3(1, 1, 1);
 		}
-		UebungScrollrect.normalizedPosition = new Vector2(0,1);
+		UebungScrollrect.normalizedPosition = new Vector2(0, PlayerPrefs.GetFloat(PlayerPrefNameScrollrectPosition, 1));
 	}
 
 	public void SelectOption(UebungPrefabClass mcc)

@@ -36,6 +36,7 @@ public class NotamScript : MonoBehaviour
     private bool _finished;
     private List<AktionenClass> aktionen = new List<AktionenClass>();
     private List<CharSizeClass> charSizes = new List<CharSizeClass>();
+    private bool _layoutPending;
     private bool _startNow;
 
     private bool _pruefungsmode;
@@ -48,6 +49,7 @@ public class NotamScript : MonoBehaviour
         if (!charSizes.Any())
         {
             CreateChars();
+            _layoutPending = true;
         }
 
         // Ticks once per second, so a Wait parameter counts seconds.
@@ -78,9 +80,11 @@ public class NotamScript : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Sizes are read here and not in CreateChars because layout has not run in the frame the
-        // labels were created.
-        if (!charSizes.Any())
+        // Sizes are read here and not in CreateChars, and not in the frame the labels were created,
+        // because layout has not run in that frame.
+        if (_layoutPending)
+            _layoutPending = false;
+        else if (!charSizes.Any())
         {
             for (var i = 33; i < 123; i++)
             {
@@ -124,8 +128,8 @@ public class NotamScript : MonoBehaviour
         }
 
         // The test is built here and not in StartTest, so ResetData's destroyed children are gone
-        // before the new lines are added.
-        if (_startNow)
+        // before the new lines are added, and once the widths are known.
+        if (_startNow && charSizes.Any())
         {
             StartTestInternal();
         }
@@ -448,6 +452,8 @@ public class NotamScript : MonoBehaviour
             }
 
             audioSource.Stop();
+            _waitFor = 0;
+            progress.SetActive(false);
 
             var b = true;
             var DropDownCount = 0;

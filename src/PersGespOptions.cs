@@ -88,7 +88,7 @@ public class PersGespOptions : MonoBehaviour
             o.transform.localScale = new Vector3(1, 1, 1);
         }
         
-        UebungScrollrect.normalizedPosition = new Vector2(0,1);
+        UebungScrollrect.normalizedPosition = new Vector2(0, PlayerPrefs.GetFloat(PlayerPrefNameScrollrectPosition, 1));
 
         Debug.Log(UebungScrollrect.normalizedPosition);
 

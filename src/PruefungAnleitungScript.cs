@@ -36,14 +36,14 @@ public class PruefungAnleitungScript : MonoBehaviour
     {
         string pruefungstext =
             "<b>Multiple Choice Test</b>\n\n" +
-            "Sie absolvieren eine Prüfung nach LBA-Modus. \n\n" +
+            "Sie absolvieren eine Prüfung nach {3}-Modus. \n\n" +
             "Dies bedeutet, dass Sie zuerst {0} englische Texte vorgespielt bekommen und dazu jeweils {1} dazu passende Antworten in {2} Sprache angezeigt werden.\n" +
             "Alle Texte werden 2 mal abgespielt. Sie haben für die Beantwortung jeweils 30 Sekunden Zeit.\n\n" +
             "Sie dürfen maximal 2 Antworten falsch beantworten.\n\n\n";
 
         // In LBA mode the exam has 8 English texts with 3 English answers; otherwise 10 texts with
         // 4 German answers. GetMCTests uses the same 8/10 counts.
-        pruefungstext = string.Format(pruefungstext, _lbaMode ==1 ? "8" : "10", _lbaMode == 1 ? "3" : "4", _lbaMode == 1? "englischer" : "deutscher");
+        pruefungstext = string.Format(pruefungstext, _lbaMode ==1 ? "8" : "10", _lbaMode == 1 ? "3" : "4", _lbaMode == 1? "englischer" : "deutscher", _lbaMode == 1 ? "LBA" : "BNetzA");
 
         // These defaults must match the ones in StartButtonPressed, so the text describes the same
         // parts the exam will contain: ATIS and NOTAM are on unless turned off, the conversation

@@ -40,7 +40,7 @@ public class UpdateMessageBoxScript : MonoBehaviour
     {
         // Opens the update link and then closes the program through the main menu.
         Application.OpenURL(_purc.UpdateLink);
-        gameObject.SetActive(true);
+        gameObject.SetActive(false);
         mainMenuScript.CloseProgram();
     }
 }

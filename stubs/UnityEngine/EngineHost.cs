@@ -86,7 +86,7 @@ namespace UnityEngine
 
         /// <summary>
         /// One frame: Start for new behaviours, Update, coroutines, due invokes, end-of-frame
-        /// destroys, then time advances.
+        /// destroys, the layout pass, then time advances.
         /// </summary>
         public static void RunFrame()
         {
@@ -140,6 +140,13 @@ namespace UnityEngine
             foreach (var o in toDestroy.ToList())
                 DestroyNow(o);
             toDestroy.Clear();
+
+            // The layout pass, for what is shown.
+            foreach (var o in objects.ToList())
+            {
+                if (o.activeInHierarchy)
+                    o.GetComponent<RectTransform>().Layout();
+            }
 
             foreach (var op in operations.ToList())
             {

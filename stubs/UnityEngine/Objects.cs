@@ -255,18 +255,28 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         private Vector2 _sizeDelta;
+        // The text at the last layout pass; null until one has run.
+        private string _laidOutText;
 
         /// <summary>
-        /// A Text's size follows its text: 10 units wide per character, one line of 20 high.
+        /// A Text's size follows its text as of the last layout pass, which runs at the end of each
+        /// frame: 10 units wide per character, one line of 20 high.
         /// </summary>
         public Vector2 sizeDelta
         {
             get
             {
                 var text = GetComponent<UI.Text>();
-                return text != null ? new Vector2(10 * text.text.Length, 20) : _sizeDelta;
+                return text != null && _laidOutText != null ? new Vector2(10 * _laidOutText.Length, 20) : _sizeDelta;
             }
             set { _sizeDelta = value; }
+        }
+
+        internal void Layout()
+        {
+            var text = GetComponent<UI.Text>();
+            if (text != null)
+                _laidOutText = text.text;
         }
     }
 

@@ -56,7 +56,9 @@ public class MultipleChoiceTests : HostTest
         var question = (MultipleChoicesClass)Feld(s.McAnleitung, "_data");
         s.McAnleitung.StartButtonPressed();
         Until(() => s.Mc.ErklaerungButton.activeSelf);
-        Frames();
+        float solved = EngineHost.Time;
+        Until(() => !s.Mc.audioSource.isPlaying);
+        Assert.True(EngineHost.Time - solved < s.Mc.audioSource.clip.length);
         int richtig = Array.FindIndex(s.Mc.OptionText, t => t.text == question.answer[question.correct - 1]);
         for (int i = 0; i < 4; i++)
             Assert.Equal(i == richtig ? ProgramColors.ButtonCorrect : ProgramColors.ButtonWrong, s.Mc.Options[i].GetComponent<Button>().colors);

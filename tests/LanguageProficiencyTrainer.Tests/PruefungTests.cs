@@ -139,9 +139,11 @@ public class PruefungTests : HostTest
         s.AtisDescription.BackButtonPressed();
         Assert.True(s.Result.gameObject.activeSelf);
 
+        s.NotamDescription.MaxContentSize = 50;
         notam.ButtonPressed();
         Frames();
         Assert.Equal(p.notamtest.pruefung.englisch, s.NotamDescription.EnglischNotam.text);
+        Assert.Single(GlobalFunctions.getChildGameObject(s.NotamDescription.ContentPanel, "Line1").transform.Cast<Transform>());
         var luecken = s.NotamDescription.ContentPanel.transform.GetComponentsInChildren<ResultDropDownButtonScript>(false);
         Assert.Equal(new[] { "", "", p.notamtest.correct[2], p.notamtest.correct[3] }, luecken.Select(l => l.DisplayText.text));
         s.NotamDescription.BackButtonPressed();
