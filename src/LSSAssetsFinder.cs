@@ -4,7 +4,7 @@ using UnityEngine.UI;
 public class LSSAssetsFinder : MonoBehaviour
 {	
     Text txtProgress;			
-	Image imgProgreesBar;		
+	Image imgProgressBar;		
 	Button btnWaitForUser;		
 	Canvas canvas;			
 
@@ -19,7 +19,7 @@ public class LSSAssetsFinder : MonoBehaviour
         // graphic is never handed over as the progress bar.
         if (btnWaitForUser == null)
         {
-            imgProgreesBar = GetComponent<Image>();
+            imgProgressBar = GetComponent<Image>();
         }
 
         // Without a loader in the scene, nothing is registered or reset.
@@ -32,10 +32,10 @@ public class LSSAssetsFinder : MonoBehaviour
             txtProgress.text = string.Empty;
             sceneLoader.SetProgressText(txtProgress);
         }
-        if (imgProgreesBar != null)
+        if (imgProgressBar != null)
         {
-            imgProgreesBar.fillAmount = 0;
-            sceneLoader.SetProgressBarImage(imgProgreesBar);
+            imgProgressBar.fillAmount = 0;
+            sceneLoader.SetProgressBarImage(imgProgressBar);
         }
         if (btnWaitForUser != null)
         {

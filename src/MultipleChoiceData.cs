@@ -5,17 +5,17 @@ using UnityEngine;
 
 public class MultipleChoiceData
 {
-    private List<MultipleChoicesClass> _multipliceChoiceData = new List<MultipleChoicesClass>();
+    private List<MultipleChoicesClass> _multipleChoiceData = new List<MultipleChoicesClass>();
 
     public List<MultipleChoicesClass> Data
     {
         get
         {
-            if (!_multipliceChoiceData.Any())
+            if (!_multipleChoiceData.Any())
             {
                 Load();
             }
-            return _multipliceChoiceData;
+            return _multipleChoiceData;
         }
     }
 
@@ -27,7 +27,7 @@ public class MultipleChoiceData
             return;
         }
         var doc = System.Xml.Linq.XDocument.Parse(loadedObject.GetTextWithoutBOM());
-        _multipliceChoiceData = (from item in doc.Element("RECORDS").Elements("RECORD")
+        _multipleChoiceData = (from item in doc.Element("RECORDS").Elements("RECORD")
                                  select new MultipleChoicesClass
                                  {
                                      nr = Convert.ToInt32(item.Element("nr").Value),
@@ -48,16 +48,16 @@ public class MultipleChoiceData
 
     public MultipleChoicesClass GetRandomElement()
     {
-        if (!_multipliceChoiceData.Any())
+        if (!_multipleChoiceData.Any())
         {
             Load();
         }
-        return _multipliceChoiceData[UnityEngine.Random.Range(0, _multipliceChoiceData.Count())];
+        return _multipleChoiceData[UnityEngine.Random.Range(0, _multipleChoiceData.Count())];
     }
 
     public MultipleChoicesClass[] GetRandomElements(int countElements)
     {
-        if (!_multipliceChoiceData.Any())
+        if (!_multipleChoiceData.Any())
         {
             Load();
         }
@@ -67,7 +67,7 @@ public class MultipleChoiceData
             MultipleChoicesClass mcc;
             do
             {
-                mcc = _multipliceChoiceData[UnityEngine.Random.Range(0, _multipliceChoiceData.Count())];
+                mcc = _multipleChoiceData[UnityEngine.Random.Range(0, _multipleChoiceData.Count())];
             } while (resultList.Find(x => x.nr == mcc.nr) != null);
             resultList.Add(mcc);
         }

@@ -5,7 +5,7 @@ using UnityEngine.UI.Extensions;
 
 public class MultipleChoiceOptions : MonoBehaviour
 {
-    private MultipleChoiceData _multipliceChoiceData;
+    private MultipleChoiceData _multipleChoiceData;
     public GameObject UebungPrefab;
     public GameObject UebungContentPanel;
     public ScrollRectEx UebungScrollrect;
@@ -38,11 +38,11 @@ public class MultipleChoiceOptions : MonoBehaviour
     private void LoadData()
     {
         var pauschalExaminationMode = PlayerPrefs.GetInt("LBAMode", PrefNames.LBAModeDefault);
-        if (_multipliceChoiceData == null)
+        if (_multipleChoiceData == null)
         {
-            _multipliceChoiceData = new MultipleChoiceData();
+            _multipleChoiceData = new MultipleChoiceData();
         }
-        foreach (var mcc in _multipliceChoiceData.Data)
+        foreach (var mcc in _multipleChoiceData.Data)
         {
             var toClone = Instantiate(UebungPrefab);
             var ue = toClone.GetComponent<SetUebungContentScript>();
@@ -76,7 +76,7 @@ public class MultipleChoiceOptions : MonoBehaviour
 
     public void SelectOption(UebungPrefabClass mcc)
     {
-        _selectedUebung = _multipliceChoiceData.Data.Find(x => x.nr.ToString() == mcc.nr);
+        _selectedUebung = _multipleChoiceData.Data.Find(x => x.nr.ToString() == mcc.nr);
         if (_selectedUebung != null)
         {
             GlobalFunctions.PlayClickSound(audiosource);
@@ -98,7 +98,7 @@ public class MultipleChoiceOptions : MonoBehaviour
 
     public void RandomButtonPressed()
     {
-        _selectedUebung = _multipliceChoiceData.GetRandomElement();
+        _selectedUebung = _multipleChoiceData.GetRandomElement();
         StartButtonPressed();
     }
 }

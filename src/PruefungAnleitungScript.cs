@@ -9,7 +9,7 @@ using UnityEngine.UI;
 public class PruefungAnleitungScript : MonoBehaviour
 {
     public GameObject PruefungStartScreen;
-    private MultipleChoiceData _multipliceChoiceData;
+    private MultipleChoiceData _multipleChoiceData;
     private AtisData _atisData;
     private NotamData _notamData;
     private PersGespData _persGespData;
@@ -82,9 +82,9 @@ public class PruefungAnleitungScript : MonoBehaviour
     /// </summary>
     public void StartButtonPressed()
     {
-        if (_multipliceChoiceData == null)
+        if (_multipleChoiceData == null)
         {
-            _multipliceChoiceData = new MultipleChoiceData();
+            _multipleChoiceData = new MultipleChoiceData();
         }
 
         if (_atisData == null)
@@ -134,7 +134,7 @@ public class PruefungAnleitungScript : MonoBehaviour
 
     private PruefungClass GetMCTests(PruefungClass pc)
     {
-        var testnr = _multipliceChoiceData.GetRandomElements(_lbaMode == 1 ? 8 : 10);
+        var testnr = _multipleChoiceData.GetRandomElements(_lbaMode == 1 ? 8 : 10);
         List<mcpruefungdetails> tmp = new List<mcpruefungdetails>();
         foreach (var t in testnr)
         {
