@@ -8,14 +8,14 @@ public class AtisClass
         get
         {
             // Returns -1 until SetAusgefuehrt has stored a value for key "atis_" + nr.
-            return PlayerPrefs.GetInt("atis" + "_" + nr, -1);
+            return PlayerPrefs.GetInt(PrefNames.Atis + nr, -1);
         }
     }
 
     public void SetAusgefuehrt(int i)
     {
         // Writes the key read by UebungBereitsAusgefuehrt, so nr must already be assigned.
-        PlayerPrefs.SetInt("atis" + "_" + nr, i);
+        PlayerPrefs.SetInt(PrefNames.Atis + nr, i);
     }
 
     /// <summary>

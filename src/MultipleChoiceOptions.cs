@@ -37,7 +37,7 @@ public class MultipleChoiceOptions : MonoBehaviour
 
     private void LoadData()
     {
-        var pauschalExaminationMode = PlayerPrefs.GetInt("LBAMode", PrefNames.LBAModeDefault);
+        var pauschalExaminationMode = PlayerPrefs.GetInt(PrefNames.LBAMode, PrefNames.LBAModeDefault);
         if (_multipleChoiceData == null)
         {
             _multipleChoiceData = new MultipleChoiceData();

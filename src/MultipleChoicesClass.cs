@@ -7,13 +7,13 @@ public class MultipleChoicesClass
         get
         {
             // -1 until SetAusgefuehrt has stored a value for key "mc_" + nr.
-            return PlayerPrefs.GetInt("mc" + "_" + nr, -1);
+            return PlayerPrefs.GetInt(PrefNames.MultipleChoice + nr, -1);
         }
     }
 
     public void SetAusgefuehrt(int i)
     {
-        PlayerPrefs.SetInt("mc" + "_" + nr, i);
+        PlayerPrefs.SetInt(PrefNames.MultipleChoice + nr, i);
     }
 
     public int nr { get; set; }

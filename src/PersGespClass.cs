@@ -7,14 +7,14 @@ public class PersGespClass
         get
         {
             // Returns -1 until SetAusgefuehrt has stored a value for key "pictures_" + nr.
-            return PlayerPrefs.GetInt("pictures" + "_" + nr, -1);
+            return PlayerPrefs.GetInt(PrefNames.PersGesp + nr, -1);
         }
     }
 
     public void SetAusgefuehrt(int i)
     {
         // Writes the key read by UebungBereitsAusgefuehrt, so nr must already be assigned.
-        PlayerPrefs.SetInt("pictures" + "_" + nr, i);
+        PlayerPrefs.SetInt(PrefNames.PersGesp + nr, i);
     }
 
     public int nr { get; set; }

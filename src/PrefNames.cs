@@ -27,7 +27,7 @@ public static class PrefNames
     public const string PruefungenData = "PruefungenData";
 
     /// <summary>
-    /// These look like prefixes to which a suffix is appended to build a per-item key.
+    /// Prefixes to which an exercise's nr is appended for its done mark.
     /// </summary>
     public const string PersGesp = "pictures_";
     public const string Notam = "notam_";

@@ -156,7 +156,7 @@ public class PruefungScript : MonoBehaviour
     /// </summary>
     PruefungClass SaveData(PruefungClass _pruefungData)
     {
-        string daten = PlayerPrefs.GetString("PruefungenData", "");
+        string daten = PlayerPrefs.GetString(PrefNames.PruefungenData, "");
         List<PruefungClass> data = new List<PruefungClass>();
         if (!string.IsNullOrEmpty(daten))
         {
@@ -166,7 +166,7 @@ public class PruefungScript : MonoBehaviour
         }
         data.Add(_pruefungData); // add new pruefung data
         daten = Newtonsoft.Json.JsonConvert.SerializeObject(data);
-        PlayerPrefs.SetString("PruefungenData", daten);
+        PlayerPrefs.SetString(PrefNames.PruefungenData, daten);
         return _pruefungData;
     }
 

@@ -49,16 +49,16 @@ public class SetupWindow : MonoBehaviour
     void LoadData()
     {
         _isLoading = true;
-        int lbamode = PlayerPrefs.GetInt("LBAMode", PrefNames.LBAModeDefault);
+        int lbamode = PlayerPrefs.GetInt(PrefNames.LBAMode, PrefNames.LBAModeDefault);
         MultipleChoiceLBAMode.isOn = lbamode == 1;
         // The two mode toggles are always opposite. Only 1 means LBA.
         MultipleChoiceBNetzAMode.isOn = lbamode != 1;
-        PersGespShowEnglischDescription.isOn = PlayerPrefs.GetInt("PersGespShowEnglishText", 1) == 1 ? true : false;
-        PersGespAskForCommonQuestions.isOn = PlayerPrefs.GetInt("PersGespAskCommonQuestions", 1) == 1 ? true : false;
-        PruefungAtis.isOn = PlayerPrefs.GetInt("PruefungAtis", 1) == 1 ? true : false;
-        PruefungNotam.isOn = PlayerPrefs.GetInt("PruefungNotam", 1) == 1 ? true : false;
+        PersGespShowEnglischDescription.isOn = PlayerPrefs.GetInt(PrefNames.PersGespShowEnglishText, 1) == 1;
+        PersGespAskForCommonQuestions.isOn = PlayerPrefs.GetInt(PrefNames.PersGespAskCommonQuestions, 1) == 1;
+        PruefungAtis.isOn = PlayerPrefs.GetInt(PrefNames.PruefungAtis, 1) == 1;
+        PruefungNotam.isOn = PlayerPrefs.GetInt(PrefNames.PruefungNotam, 1) == 1;
         // The oral part is off by default. ATIS and NOTAM are on.
-        PruefungPersGesp.isOn = PlayerPrefs.GetInt("PruefungPersGesp", 0) == 1 ? true : false;
+        PruefungPersGesp.isOn = PlayerPrefs.GetInt(PrefNames.PruefungPersGesp, 0) == 1;
         _isLoading = false;
     }
 
@@ -68,12 +68,12 @@ public class SetupWindow : MonoBehaviour
         {
             Debug.Log("Save Playerprefs");
             // LBA is stored as 1 and BNetzA as 0, matching LoadData.
-            PlayerPrefs.SetInt("LBAMode", MultipleChoiceLBAMode.isOn ? 1 : 0);
-            PlayerPrefs.SetInt("PersGespShowEnglishText", PersGespShowEnglischDescription.isOn ? 1 : 0);
-            PlayerPrefs.SetInt("PersGespAskCommonQuestions", PersGespAskForCommonQuestions.isOn ? 1 : 0);
-            PlayerPrefs.SetInt("PruefungAtis", PruefungAtis.isOn ? 1 : 0);
-            PlayerPrefs.SetInt("PruefungNotam", PruefungNotam.isOn ? 1 : 0);
-            PlayerPrefs.SetInt("PruefungPersGesp", PruefungPersGesp.isOn ? 1 : 0);
+            PlayerPrefs.SetInt(PrefNames.LBAMode, MultipleChoiceLBAMode.isOn ? 1 : 0);
+            PlayerPrefs.SetInt(PrefNames.PersGespShowEnglishText, PersGespShowEnglischDescription.isOn ? 1 : 0);
+            PlayerPrefs.SetInt(PrefNames.PersGespAskCommonQuestions, PersGespAskForCommonQuestions.isOn ? 1 : 0);
+            PlayerPrefs.SetInt(PrefNames.PruefungAtis, PruefungAtis.isOn ? 1 : 0);
+            PlayerPrefs.SetInt(PrefNames.PruefungNotam, PruefungNotam.isOn ? 1 : 0);
+            PlayerPrefs.SetInt(PrefNames.PruefungPersGesp, PruefungPersGesp.isOn ? 1 : 0);
         }
     }
 
@@ -102,10 +102,10 @@ public class SetupWindow : MonoBehaviour
         // Only the keys with index 0 to 199 are removed.
         for (int i = 0; i < 200; i++)
         {
-            PlayerPrefs.DeleteKey("atis_" + i);
-            PlayerPrefs.DeleteKey("notam_" + i);
-            PlayerPrefs.DeleteKey("mc_" + i);
-            PlayerPrefs.DeleteKey("pictures_" + i);
+            PlayerPrefs.DeleteKey(PrefNames.Atis + i);
+            PlayerPrefs.DeleteKey(PrefNames.Notam + i);
+            PlayerPrefs.DeleteKey(PrefNames.MultipleChoice + i);
+            PlayerPrefs.DeleteKey(PrefNames.PersGesp + i);
             PlayerPrefs.DeleteKey(PrefNames.Fachbegriffe1 + i);
             PlayerPrefs.DeleteKey(PrefNames.Fachbegriffe2 + i);
         }
@@ -117,7 +117,7 @@ public class SetupWindow : MonoBehaviour
 
         Debug.Log("Delete Lessons2");
         // Removes the whole exam history list written by PruefungScript.SaveData.
-        PlayerPrefs.DeleteKey("PruefungenData");
+        PlayerPrefs.DeleteKey(PrefNames.PruefungenData);
 
     }
 
