@@ -69,11 +69,11 @@ public class NotamScript : MonoBehaviour
 
         for (var i = 33; i < 123; i++)
         {
-            var abc = Instantiate(TextPrefab);
-            abc.name = "char" + i;
-            abc.GetComponent<Text>().text = Convert.ToString((char)i);
-            abc.transform.SetParent(testline.transform);
-            abc.transform.localScale = new Vector3(1, 1, 1);
+            var newChar = Instantiate(TextPrefab);
+            newChar.name = "char" + i;
+            newChar.GetComponent<Text>().text = Convert.ToString((char)i);
+            newChar.transform.SetParent(testline.transform);
+            newChar.transform.localScale = new Vector3(1, 1, 1);
         }
     }
 
@@ -88,11 +88,11 @@ public class NotamScript : MonoBehaviour
         {
             for (var i = 33; i < 123; i++)
             {
-                GameObject a = GlobalFunctions.getChildGameObject(ContentPanel, "char" + i);
-                if (a)
+                GameObject go = GlobalFunctions.getChildGameObject(ContentPanel, "char" + i);
+                if (go)
                 {
-                    var abc = new CharSizeClass { c = (char)i, size = a.GetComponent<RectTransform>().sizeDelta };
-                    charSizes.Add(abc);
+                    var charSize = new CharSizeClass { c = (char)i, size = go.GetComponent<RectTransform>().sizeDelta };
+                    charSizes.Add(charSize);
                 }
             }
 
@@ -100,10 +100,10 @@ public class NotamScript : MonoBehaviour
             // kept and measured again next frame.
             if (charSizes.Any())
             {
-                GameObject a = GlobalFunctions.getChildGameObject(ContentPanel, "testline");
-                if (a)
+                GameObject go = GlobalFunctions.getChildGameObject(ContentPanel, "testline");
+                if (go)
                 {
-                    Destroy(a);
+                    Destroy(go);
                 }
             }
         }
@@ -177,11 +177,11 @@ public class NotamScript : MonoBehaviour
             return;
         }
 
-        var xmlDoc3 = XDocument.Parse(notamAsset.GetTextWithoutBOM());
+        var doc = XDocument.Parse(notamAsset.GetTextWithoutBOM());
         // aw1 is taken as the correct answer, see GetAnswers(s1, false)[0].
-        _notamDetails = xmlDoc3.Element("RECORDS").Elements("RECORD").Select(item =>
+        _notamDetails = doc.Element("RECORDS").Elements("RECORD").Select(item =>
             {
-                var a = new NotamDetailsClass
+                return new NotamDetailsClass
                 {
                     nr = Convert.ToInt32(item.Element("nr").Value),
                     wort = item.Element("wort").Value,
@@ -191,7 +191,6 @@ public class NotamScript : MonoBehaviour
                         item.Element("aw4").Value, item.Element("aw5").Value, item.Element("aw6").Value
                     }
                 };
-                return a;
             }
         ).ToList();
     }
@@ -243,7 +242,7 @@ public class NotamScript : MonoBehaviour
         currentLine.transform.SetParent(ContentPanel.transform);
         currentLine.transform.localScale = new Vector3(1, 1, 1);
         var DropDownCount = 0;
-        var CharCount = 0;
+        var LineWidth = 0;
 
         foreach (var sx in splitted)
         {
@@ -258,13 +257,13 @@ public class NotamScript : MonoBehaviour
                 currentLine.name = "Line" + LineCount;
                 currentLine.transform.SetParent(ContentPanel.transform);
                 currentLine.transform.localScale = new Vector3(1, 1, 1);
-                CharCount = 0;
+                LineWidth = 0;
                 used = true;
 
-                var abc = Instantiate(TextPrefab);
-                abc.GetComponent<Text>().text = " ";
-                abc.transform.SetParent(currentLine.transform);
-                abc.transform.localScale = new Vector3(1, 1, 1);
+                var newWord = Instantiate(TextPrefab);
+                newWord.GetComponent<Text>().text = " ";
+                newWord.transform.SetParent(currentLine.transform);
+                newWord.transform.localScale = new Vector3(1, 1, 1);
             }
 
             // A break glued to a word opens a new line and strips the break so the word is handled
@@ -278,7 +277,7 @@ public class NotamScript : MonoBehaviour
                     currentLine.name = "Line" + LineCount;
                     currentLine.transform.SetParent(ContentPanel.transform);
                     currentLine.transform.localScale = new Vector3(1, 1, 1);
-                    CharCount = 0;
+                    LineWidth = 0;
                     s1 = s1.Replace(" \n", "");
                     s1 = s1.Replace("\n", "");
                 }
@@ -288,43 +287,43 @@ public class NotamScript : MonoBehaviour
             // null answers and GetAnswers(s1, false)[0] throws.
             if (s1.StartsWith("$$") && !used)
             {
-                var dd = Instantiate(ButtonPrefab);
-                dd.GetComponent<DropDownButton>().answers = GetAnswers(s1);
-                dd.GetComponent<DropDownButton>().correctAnswer = GetAnswers(s1, false)[0];
+                var dropDown = Instantiate(ButtonPrefab);
+                dropDown.GetComponent<DropDownButton>().answers = GetAnswers(s1);
+                dropDown.GetComponent<DropDownButton>().correctAnswer = GetAnswers(s1, false)[0];
                 // Names run DropDown0, DropDown1, … without gaps, which scoring relies on to find
                 // them all.
-                dd.name = "DropDown" + DropDownCount;
+                dropDown.name = "DropDown" + DropDownCount;
                 DropDownCount++;
                 // A drop-down counts as 250 width units plus a 5-unit gap; one that reaches
                 // MaxContentSize goes to a fresh line, e.g. with 500 the second drop-down on a
                 // line wraps.
-                CharCount += 250;
-                if (CharCount >= MaxContentSize)
+                LineWidth += 250;
+                if (LineWidth >= MaxContentSize)
                 {
                     currentLine = Instantiate(LinePrefab);
                     LineCount++;
                     currentLine.name = "Line" + LineCount;
                     currentLine.transform.SetParent(ContentPanel.transform);
                     currentLine.transform.localScale = new Vector3(1, 1, 1);
-                    CharCount = 250;
+                    LineWidth = 250;
                 }
                 else
                 {
-                    CharCount += 5;
+                    LineWidth += 5;
                 }
 
-                dd.transform.SetParent(currentLine.transform);
-                dd.transform.localScale = new Vector3(1, 1, 1);
+                dropDown.transform.SetParent(currentLine.transform);
+                dropDown.transform.localScale = new Vector3(1, 1, 1);
                 used = true;
             }
 
             if (!used)
             {
-                var abc = Instantiate(TextPrefab);
-                abc.GetComponent<Text>().text = s1;
+                var newWord = Instantiate(TextPrefab);
+                newWord.GetComponent<Text>().text = s1;
                 var wordWidth = GlobalFunctions.GetSizeOfWord(s1, charSizes);
-                CharCount += wordWidth;
-                if (CharCount >= MaxContentSize)
+                LineWidth += wordWidth;
+                if (LineWidth >= MaxContentSize)
                 {
                     currentLine = Instantiate(LinePrefab);
                     LineCount++;
@@ -332,15 +331,15 @@ public class NotamScript : MonoBehaviour
                     currentLine.transform.SetParent(ContentPanel.transform);
                     currentLine.transform.localScale = new Vector3(1, 1, 1);
                     // The wrapped word starts the new line's width; the gap is not added to it.
-                    CharCount = wordWidth;
+                    LineWidth = wordWidth;
                 }
                 else
                 {
-                    CharCount += 5;
+                    LineWidth += 5;
                 }
 
-                abc.transform.SetParent(currentLine.transform);
-                abc.transform.localScale = new Vector3(1, 1, 1);
+                newWord.transform.SetParent(currentLine.transform);
+                newWord.transform.localScale = new Vector3(1, 1, 1);
             }
         }
 
@@ -357,24 +356,24 @@ public class NotamScript : MonoBehaviour
         Debug.Log("Aktionen added");
     }
 
-    private string[] GetAnswers(string sx, bool shuffle = true)
+    private string[] GetAnswers(string word, bool shuffle = true)
     {
-        var xx = _notamDetails.Find(x => x.wort == sx);
-        if (xx == null)
+        var details = _notamDetails.Find(x => x.wort == word);
+        if (details == null)
         {
             // Retries once without a trailing '.', ',' or ':', so a token such as "$$x," still
             // finds its record.
-            if (sx.EndsWith(".") || sx.EndsWith(",") || sx.EndsWith(":"))
+            if (word.EndsWith(".") || word.EndsWith(",") || word.EndsWith(":"))
             {
-                sx = sx.Remove(sx.Length - 1);
-                xx = _notamDetails.Find(x => x.wort == sx);
+                word = word.Remove(word.Length - 1);
+                details = _notamDetails.Find(x => x.wort == word);
             }
         }
 
-        if (xx != null)
+        if (details != null)
         {
             var list = new List<string>();
-            foreach (var s in xx.antwort)
+            foreach (var s in details.antwort)
             {
                 // Empty answer fields are dropped, so a record can have fewer than six choices.
                 if (!String.IsNullOrEmpty(s))
@@ -390,7 +389,7 @@ public class NotamScript : MonoBehaviour
             return list.ToArray();
         }
 
-        Debug.Log("NOT FOUND: " + sx);
+        Debug.Log("NOT FOUND: " + word);
         return null;
     }
 
@@ -455,7 +454,6 @@ public class NotamScript : MonoBehaviour
             _waitFor = 0;
             progress.SetActive(false);
 
-            var b = true;
             var DropDownCount = 0;
             var CountWrong = 0;
             var CountRight = 0;
@@ -464,10 +462,10 @@ public class NotamScript : MonoBehaviour
 
             // Counts drop-downs by consecutive names until the first missing one.
             do {
-                GameObject a = GlobalFunctions.getChildGameObject(ContentPanel, "DropDown" + DropDownCount);
-                if (!a) break; // no more dropdowns
+                GameObject dropDown = GlobalFunctions.getChildGameObject(ContentPanel, "DropDown" + DropDownCount);
+                if (!dropDown) break; // no more dropdowns
                 // The argument is true only in practice mode.
-                if (!a.GetComponent<DropDownButton>().CheckAnswer(!_pruefungsmode))
+                if (!dropDown.GetComponent<DropDownButton>().CheckAnswer(!_pruefungsmode))
                 {
                     CountWrong++;
                 }
@@ -476,10 +474,10 @@ public class NotamScript : MonoBehaviour
                     CountRight++;
                 }
 
-                answers.Add(a.GetComponent<DropDownButton>().GetAnswer());
-                correct.Add(a.GetComponent<DropDownButton>().GetCorrectAnswer());
+                answers.Add(dropDown.GetComponent<DropDownButton>().GetAnswer());
+                correct.Add(dropDown.GetComponent<DropDownButton>().GetCorrectAnswer());
                 DropDownCount++;
-            } while (b);
+            } while (true);
 
             if (!_pruefungsmode)
             {
