@@ -29,22 +29,21 @@ public class PersGespData
 
     private void Load()
     {
-        var PersGespAsset = Resources.Load("pictures") as TextAsset;
-        if (PersGespAsset == null)
+        var persGespAsset = Resources.Load("pictures") as TextAsset;
+        if (persGespAsset == null)
         {
             return;
         }
 
-        var xmlDoc3 = XDocument.Parse(PersGespAsset.GetTextWithoutBOM());
-        _persGespData = xmlDoc3.Element("RECORDS").Elements("RECORD").Select(item =>
+        var doc = XDocument.Parse(persGespAsset.GetTextWithoutBOM());
+        _persGespData = doc.Element("RECORDS").Elements("RECORD").Select(item =>
             {
-                var a = new PersGespClass
+                return new PersGespClass
                 {
                     nr = Convert.ToInt32(item.Element("picture_id").Value),
                     filename = item.Element("filename").Value,
                     kurzbeschreibung_english = item.Element("description_english").Value
                 };
-                return a;
             }
         ).ToList();
     }
@@ -58,8 +57,6 @@ public class PersGespData
 
         // Throws on an empty list; the upper bound of Range is exclusive for ints, so any index
         // from 0 to Count-1 can come out.
-        var rand = _persGespData[UnityEngine.Random.Range(0, _persGespData.Count())];
-
-        return rand;
+        return _persGespData[UnityEngine.Random.Range(0, _persGespData.Count())];
     }
 }

@@ -61,9 +61,9 @@ public class PersGespOptions : MonoBehaviour
 
         foreach (var e in _persGespData.Data)
         {
-            var o = Instantiate(UebungPrefab);
-            var _scriptsetcontent = o.GetComponent<SetUebungContentScript>();
-            var a = new UebungPrefabClass
+            var newObj = Instantiate(UebungPrefab);
+            var suc = newObj.GetComponent<SetUebungContentScript>();
+            var uc = new UebungPrefabClass
             {
                 toggleGroup = UebungToggleGroup,
                 nr = e.nr.ToString(),
@@ -73,19 +73,19 @@ public class PersGespOptions : MonoBehaviour
             // With no saved choice, the exercise numbered 1 is preselected.
             if (PlayerPrefs.GetInt(PlayerPrefNameAusgewaehlt, 1) == e.nr)
             {
-                a.ausgewaehlt = true;
+                uc.ausgewaehlt = true;
                 _selectedUebung = e;
-                o.GetComponent<Button>().Select();
+                newObj.GetComponent<Button>().Select();
             }
             else
             {
-                a.ausgewaehlt = false;
+                uc.ausgewaehlt = false;
             }
-            _scriptsetcontent.SetData(a);
+            suc.SetData(uc);
             // Each rebuild makes new items, so handlers do not pile up on old ones.
-            _scriptsetcontent.OnUebungClicked += SelectOption;
-            o.transform.SetParent(UebungContentPanel.transform);
-            o.transform.localScale = new Vector3(1, 1, 1);
+            suc.OnUebungClicked += SelectOption;
+            newObj.transform.SetParent(UebungContentPanel.transform);
+            newObj.transform.localScale = new Vector3(1, 1, 1);
         }
         
         UebungScrollrect.normalizedPosition = new Vector2(0, PlayerPrefs.GetFloat(PlayerPrefNameScrollrectPosition, 1));

@@ -143,8 +143,7 @@ public class PersGespScript : MonoBehaviour
 
         _data = question;
 
-        var sprite = Resources.Load<Sprite>(_data.filename);
-        PersGespPicture.sprite = sprite;
+        PersGespPicture.sprite = Resources.Load<Sprite>(_data.filename);
 
         // EnableButtons comes first so Next only becomes usable once the queue is running.
         aktionen.Add(new AktionenClass { Command = Commands.EnableButtons });
@@ -157,10 +156,10 @@ public class PersGespScript : MonoBehaviour
             if ((item.type == "common" && askCommonQuestion == 1) || (item.type == "picture" && item.picture_id == _data.nr) || item.type == "aviation")
             {
                 Add(item.question_english, item.audiofile, item.description);
-                var related_questions = _persGespDetails.Where(x => x.main_question_id == item.id).ToList();
+                var relatedQuestions = _persGespDetails.Where(x => x.main_question_id == item.id).ToList();
                 // Picks one follow-up at random. Random.Range with int arguments excludes the
                 // upper bound, and a top-level question with no follow-ups makes this index throw.
-                var related = related_questions[UnityEngine.Random.Range(0, related_questions.Count())];
+                var related = relatedQuestions[UnityEngine.Random.Range(0, relatedQuestions.Count())];
                 Add(related.question_english, related.audiofile, related.description);
             }
         }
