@@ -160,10 +160,10 @@ public class AtisScript : MonoBehaviour
 					progress.SetActive(true);
 					break;
 				case Commands.Play:
-					var tr = Resources.Load(aktionen[0].Parameter1) as AudioClip;
-					if (tr != null && audioSource != null)
+					var clip = Resources.Load(aktionen[0].Parameter1) as AudioClip;
+					if (clip != null && audioSource != null)
 					{
-						audioSource.clip = tr;
+						audioSource.clip = clip;
 						audioSource.Play();
 						_playing = 1;
 					}

@@ -18,13 +18,13 @@ public class ErrorMessageBoxScript : MonoBehaviour
         
     }
 
-    public void ShowErrorMessage(string header, string st, UnityEngine.Events.UnityAction listener = null)
+    public void ShowErrorMessage(string header, string message, UnityEngine.Events.UnityAction listener = null)
     {
         // Clearing first stops callbacks from an earlier call firing on this OK press.
         OnOkButtonPressed.RemoveAllListeners();
         if (listener != null)
             OnOkButtonPressed.AddListener(listener);
-        ErrorMessage.text = st;
+        ErrorMessage.text = message;
         HeaderText.text = header;
         // The box is shown only after both texts are set.
         this.gameObject.SetActive(true);

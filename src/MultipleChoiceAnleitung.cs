@@ -46,9 +46,9 @@ public class MultipleChoiceAnleitung : MonoBehaviour
 
     private void SetDescriptionText()
     {
-        var pauschalExaminationMode = PlayerPrefs.GetInt(PrefNames.LBAMode, PrefNames.LBAModeDefault);
+        var lbaMode = PlayerPrefs.GetInt(PrefNames.LBAMode, PrefNames.LBAModeDefault);
         DescriptionText.text = "Sie hören einen Text aus dem Bereich der Luftfahrt. Das Ertönen eines akustischen Signals (PING) markiert den Beginn der Frage.\n\nSie haben zunächst 15 Sekunden Zeit um die 4 Antwortmöglichkeiten zu lesen. Dann hören Sie den Text und haben weitere 10 Sekunden Zeit um die richtige Antwort anzuklicken.\n\nSchliesslich hören Sie den Text ein zweites Mal und haben nochmals 10 Sekunden Zeit um Ihre Antwort zu überprüfen.\n\n";
-        if (pauschalExaminationMode == 1)
+        if (lbaMode == 1)
         {
             DescriptionText.text = "Sie hören einen Text aus dem Bereich der Luftfahrt. Das Ertönen eines akustischen Signals (PING) markiert den Beginn der Frage.\n\nSie haben zunächst 15 Sekunden Zeit um die 3 Antwortmöglichkeiten zu lesen. Dann hören Sie den Text und haben weitere 10 Sekunden Zeit um die richtige Antwort anzuklicken.\n\nSchliesslich hören Sie den Text ein zweites Mal und haben nochmals 10 Sekunden Zeit um Ihre Antwort zu überprüfen.\n\n";
         }
@@ -61,9 +61,9 @@ public class MultipleChoiceAnleitung : MonoBehaviour
 
     private void StartAudioDescription()
     {
-        var pauschalExaminationMode = PlayerPrefs.GetInt(PrefNames.LBAMode, PrefNames.LBAModeDefault);
+        var lbaMode = PlayerPrefs.GetInt(PrefNames.LBAMode, PrefNames.LBAModeDefault);
 
-        var loadedObject = Resources.Load("intro1_" + (pauschalExaminationMode == 1 ? "3" : "4")) as AudioClip;
+        var loadedObject = Resources.Load("intro1_" + (lbaMode == 1 ? "3" : "4")) as AudioClip;
         if (loadedObject != null && audioSource != null)
         {
             audioSource.clip = loadedObject;
@@ -73,11 +73,11 @@ public class MultipleChoiceAnleitung : MonoBehaviour
 
     public void StartButtonPressed()
     {
-        var pauschalExaminationMode = PlayerPrefs.GetInt(PrefNames.LBAMode, PrefNames.LBAModeDefault);
+        var lbaMode = PlayerPrefs.GetInt(PrefNames.LBAMode, PrefNames.LBAModeDefault);
         audioSource.Stop();
         if (_data != null && MultipleChoiceWindow != null)
         {
-            MultipleChoiceWindow.GetComponent<MultipleChoiceScript>().StartTest(_data, pauschalExaminationMode);
+            MultipleChoiceWindow.GetComponent<MultipleChoiceScript>().StartTest(_data, lbaMode);
             GlobalFunctions.TweenWindow(null, MultipleChoiceWindow, 0);
         }
         if (_pruefung != null && MultipleChoiceWindow != null)

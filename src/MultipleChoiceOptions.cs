@@ -37,7 +37,7 @@ public class MultipleChoiceOptions : MonoBehaviour
 
     private void LoadData()
     {
-        var pauschalExaminationMode = PlayerPrefs.GetInt(PrefNames.LBAMode, PrefNames.LBAModeDefault);
+        var lbaMode = PlayerPrefs.GetInt(PrefNames.LBAMode, PrefNames.LBAModeDefault);
         if (_multipleChoiceData == null)
         {
             _multipleChoiceData = new MultipleChoiceData();
@@ -51,7 +51,7 @@ public class MultipleChoiceOptions : MonoBehaviour
                 toggleGroup = UebungToggleGroup,
                 nr = mcc.nr.ToString(),
                 beantwortet = mcc.UebungBereitsAusgefuehrt,
-                beschreibung = pauschalExaminationMode == 1 ? mcc.description_en : mcc.description
+                beschreibung = lbaMode == 1 ? mcc.description_en : mcc.description
             };
 
             if (PlayerPrefs.GetInt(PlayerPrefNameAusgewaehlt, 1) == (mcc.nr))

@@ -134,9 +134,9 @@ public class PruefungAnleitungScript : MonoBehaviour
 
     private PruefungClass GetMCTests(PruefungClass pc)
     {
-        var testnr = _multipleChoiceData.GetRandomElements(_lbaMode == 1 ? 8 : 10);
+        var questions = _multipleChoiceData.GetRandomElements(_lbaMode == 1 ? 8 : 10);
         List<mcpruefungdetails> tmp = new List<mcpruefungdetails>();
-        foreach (var t in testnr)
+        foreach (var t in questions)
         {
             mcpruefungdetails m = new mcpruefungdetails()
             {
@@ -152,9 +152,9 @@ public class PruefungAnleitungScript : MonoBehaviour
 
     private PruefungClass GetAtisTests(PruefungClass pc)
     {
-        var outParams = _atisData.GetRandomElements(2);
+        var messages = _atisData.GetRandomElements(2);
         List<atispruefungdetails> tmp = new List<atispruefungdetails>();
-        foreach (var t in outParams)
+        foreach (var t in messages)
         {
             atispruefungdetails m = new atispruefungdetails()
             {
@@ -170,12 +170,12 @@ public class PruefungAnleitungScript : MonoBehaviour
 
     private PruefungClass GetNotam(PruefungClass pc)
     {
-        var outParams = _notamData.GetRandomElement();
+        var notam = _notamData.GetRandomElement();
         notampruefungdetails m = new notampruefungdetails()
         {
             status = pruefungstatus.notstarted,
             bestanden = 0,
-            pruefung = outParams,
+            pruefung = notam,
         };
         pc.notamtest = m;
         return pc;
@@ -183,11 +183,11 @@ public class PruefungAnleitungScript : MonoBehaviour
 
     private PruefungClass GetPersGesp(PruefungClass pc)
     {
-        var outParams = _persGespData.GetRandomElement();
+        var picture = _persGespData.GetRandomElement();
         persgespruefungdetails m = new persgespruefungdetails()
         {
             status = pruefungstatus.notstarted,
-            pruefung = outParams,
+            pruefung = picture,
         };
         pc.persgesptest = m;
         return pc;

@@ -112,7 +112,7 @@ public class PruefungResultScript : MonoBehaviour
             }
             Write("");
             if (pc.atistests != null)
-                Write2("Ergebnis", pc.atisbestanden == 0 ? "Bestanden" : "Nicht bestanden", pc.atisbestanden == 0 ? ProgramColors.correctColor : ProgramColors.wrongColor);
+                Write2("Ergebnis", pc.atisbestanden == bestandenstatus.bestanden ? "Bestanden" : "Nicht bestanden", pc.atisbestanden == bestandenstatus.bestanden ? ProgramColors.correctColor : ProgramColors.wrongColor);
             Write("");
         }
         Write("NOTAM Übersetzung: ", pc.notambestanden == bestandenstatus.nichtdurchgefuert ? "Nicht durchgeführt" : "1 Übersetzung");
@@ -121,7 +121,7 @@ public class PruefungResultScript : MonoBehaviour
         if (pc.notambestanden != bestandenstatus.nichtdurchgefuert)
         {
             Write5("Übersetzung ", pc.notamtest.bestanden == 1 ? "Richtig" : "Falsch", pc.notamtest.bestanden == 1 ? ProgramColors.correctColor : ProgramColors.wrongColor, pc.notamtest);
-            Write2("Ergebnis", pc.notambestanden == 0 ? "Bestanden" : "Nicht bestanden", pc.notambestanden == 0 ? ProgramColors.correctColor : ProgramColors.wrongColor);
+            Write2("Ergebnis", pc.notambestanden == bestandenstatus.bestanden ? "Bestanden" : "Nicht bestanden", pc.notambestanden == bestandenstatus.bestanden ? ProgramColors.correctColor : ProgramColors.wrongColor);
             Write("");
         }
         Write("Persönliches Gespräch: ", pc.persgespbestanden == bestandenstatus.nichtdurchgefuert ? "Nicht durchgeführt" : "1 Persönliches Gespräch");

@@ -101,60 +101,60 @@ public class PruefungScript : MonoBehaviour
     /// Every part starts as not done, so a part without data stays that way. Only parts with data
     /// are graded.
     /// </summary>
-    PruefungClass CheckBestanden(PruefungClass _pruefungData)
+    PruefungClass CheckBestanden(PruefungClass pruefung)
     {
         // Auswertung und erreichte Punkte ermitteln, jeder Test für sich auswerten
-        _pruefungData.mcbestanden = bestandenstatus.nichtdurchgefuert;
-        _pruefungData.atisbestanden = bestandenstatus.nichtdurchgefuert;
-        _pruefungData.notambestanden = bestandenstatus.nichtdurchgefuert;
-        _pruefungData.persgespbestanden = bestandenstatus.nichtdurchgefuert;
+        pruefung.mcbestanden = bestandenstatus.nichtdurchgefuert;
+        pruefung.atisbestanden = bestandenstatus.nichtdurchgefuert;
+        pruefung.notambestanden = bestandenstatus.nichtdurchgefuert;
+        pruefung.persgespbestanden = bestandenstatus.nichtdurchgefuert;
 
-        if (_pruefungData.mctests != null && _pruefungData.mctests.Any())
+        if (pruefung.mctests != null && pruefung.mctests.Any())
         {
-            _pruefungData.mcbestanden = bestandenstatus.nichtbestanden;
+            pruefung.mcbestanden = bestandenstatus.nichtbestanden;
             // Pass mark: at least 6 correct in LBA mode, otherwise at least 7.
-            int mindestanzahl = (_pruefungData.LBAMode == 1) ? 6 : 7;
+            int mindestanzahl = (pruefung.LBAMode == 1) ? 6 : 7;
             int summe = 0;
-            foreach (var item in _pruefungData.mctests)
+            foreach (var item in pruefung.mctests)
             {
                 if (item.bestanden == 1)
                     summe++;
             }
-            if (summe >= mindestanzahl) _pruefungData.mcbestanden = bestandenstatus.bestanden;
+            if (summe >= mindestanzahl) pruefung.mcbestanden = bestandenstatus.bestanden;
         }
-        if (_pruefungData.atistests != null && _pruefungData.atistests.Any())
+        if (pruefung.atistests != null && pruefung.atistests.Any())
         {
-            _pruefungData.atisbestanden = bestandenstatus.nichtbestanden;
+            pruefung.atisbestanden = bestandenstatus.nichtbestanden;
             int summe = 0;
-            foreach (var item in _pruefungData.atistests)
+            foreach (var item in pruefung.atistests)
             {
                 if (item.bestanden == 1)
                     summe++;
             }
             // At least 2 correct ATIS answers are needed to pass.
-            if (summe >= 2) _pruefungData.atisbestanden = bestandenstatus.bestanden;
+            if (summe >= 2) pruefung.atisbestanden = bestandenstatus.bestanden;
         }
 
         //NotamTest
-        if (_pruefungData.notamtest != null && _pruefungData.notamtest.status == pruefungstatus.finished)
+        if (pruefung.notamtest != null && pruefung.notamtest.status == pruefungstatus.finished)
         {
-            _pruefungData.notambestanden = (_pruefungData.notamtest.bestanden == 1) ? bestandenstatus.bestanden : bestandenstatus.nichtbestanden;
+            pruefung.notambestanden = (pruefung.notamtest.bestanden == 1) ? bestandenstatus.bestanden : bestandenstatus.nichtbestanden;
         }
         // PersGesp
-        if (_pruefungData.persgesptest != null && _pruefungData.persgesptest.status == pruefungstatus.finished)
+        if (pruefung.persgesptest != null && pruefung.persgesptest.status == pruefungstatus.finished)
         {
             // The oral part counts as passed whenever it is finished.
-            _pruefungData.persgespbestanden = bestandenstatus.bestanden;
+            pruefung.persgespbestanden = bestandenstatus.bestanden;
         }
 
-        return _pruefungData;
+        return pruefung;
     }
 
     /// <summary>
     /// Keeps one record per exam nr in "PruefungenData". The old record is removed and the new one
     /// is appended, so the updated exam moves to the end of the list.
     /// </summary>
-    PruefungClass SaveData(PruefungClass _pruefungData)
+    PruefungClass SaveData(PruefungClass pruefung)
     {
         string daten = PlayerPrefs.GetString(PrefNames.PruefungenData, "");
         List<PruefungClass> data = new List<PruefungClass>();
@@ -162,12 +162,12 @@ public class PruefungScript : MonoBehaviour
         {
             data = Newtonsoft.Json.JsonConvert.DeserializeObject<List<PruefungClass>>(daten);
             // Find returns null when no record has this nr, and Remove(null) then removes nothing.
-            data.Remove(data.Find(x => x.nr == _pruefungData.nr)); // remove last pruefung data
+            data.Remove(data.Find(x => x.nr == pruefung.nr)); // remove last pruefung data
         }
-        data.Add(_pruefungData); // add new pruefung data
+        data.Add(pruefung); // add new pruefung data
         daten = Newtonsoft.Json.JsonConvert.SerializeObject(data);
         PlayerPrefs.SetString(PrefNames.PruefungenData, daten);
-        return _pruefungData;
+        return pruefung;
     }
 
     public void StartButtonPressed()

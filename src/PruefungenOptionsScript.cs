@@ -55,10 +55,10 @@ public class PruefungenOptionsScript : MonoBehaviour
         AlternativeText.text = "";
         ResultsButton.SetActive(true);
         // Results are kept as one JSON list under a single PlayerPrefs key.
-        string gesp = PlayerPrefs.GetString(PrefNames.PruefungenData, "");
-        if (!string.IsNullOrEmpty(gesp))
+        string daten = PlayerPrefs.GetString(PrefNames.PruefungenData, "");
+        if (!string.IsNullOrEmpty(daten))
         {
-            _pruefungData = JsonConvert.DeserializeObject<List<PruefungClass>>(gesp);
+            _pruefungData = JsonConvert.DeserializeObject<List<PruefungClass>>(daten);
             Debug.Log(_pruefungData.Count());
             foreach (var item in _pruefungData.OrderByDescending(x => x.Pruefungsdatum))
             {
