@@ -55,8 +55,8 @@ public class PruefungResultScript : MonoBehaviour
     public void ShowResults(PruefungClass pc)
     {
         ResetData();
-        // Must be set before the multiple choice rows are written, because Write3 hands this mode
-        // to every row.
+        // Must be set before the multiple choice rows are written, because WriteMultipleChoiceRow
+        // hands this mode to every row.
         _LBAMode = pc.LBAMode == 1;
         Write("Allgemeine Informationen","", true);
         Write("Modus:", pc.LBAMode == 1 ? "LBA" : "BNetzA");
@@ -74,22 +74,22 @@ public class PruefungResultScript : MonoBehaviour
                 bestanden++;
             else nichtbestanden++;
             i++;
-            Write3("Frage " + i, item.bestanden == 1 ? "Richtig" : (item.selectedAnswer == -1)? "Nicht beantwortet" : "Falsch", item.bestanden == 1 ? ProgramColors.correctColor : ProgramColors.wrongColor, item);
+            WriteMultipleChoiceRow("Frage " + i, item.bestanden == 1 ? "Richtig" : (item.selectedAnswer == -1)? "Nicht beantwortet" : "Falsch", item.bestanden == 1 ? ProgramColors.correctColor : ProgramColors.wrongColor, item);
         }
         // Example: 8 questions with 6 correct and 1 unanswered gives "6 richtige Antworten, 2
         // falsche Antworten".
         Write("Ergebnis:", bestanden + " richtige Antworten, " + nichtbestanden + " falsche Antworten");
         if (pc.mcbestanden == bestandenstatus.nichtbestanden)
         {
-            Write2("", "Nicht Bestanden", ProgramColors.wrongColor, true);
+            WriteColored("", "Nicht Bestanden", ProgramColors.wrongColor, true);
         }
         if (pc.mcbestanden == bestandenstatus.bestanden)
         {
-            Write2("", "Bestanden", ProgramColors.correctColor, true);
+            WriteColored("", "Bestanden", ProgramColors.correctColor, true);
         }
         if (pc.mcbestanden == bestandenstatus.nichtdurchgefuert)
         {
-            Write2("", "Nicht durchgeführt", ProgramColors.grayButtonColor, true);
+            WriteColored("", "Nicht durchgeführt", ProgramColors.grayButtonColor, true);
         }
         Write("");
         Write("ATIS Meldungen: ", pc.atisbestanden == bestandenstatus.nichtdurchgefuert ? "Nicht durchgeführt" : "2 Fragen");
@@ -108,11 +108,11 @@ public class PruefungResultScript : MonoBehaviour
                     bestanden++;
                 else nichtbestanden++;
                 i++;
-                Write4("Frage " + i, item.bestanden == 1 ? "Richtig" : "Falsch", item.bestanden == 1 ? ProgramColors.correctColor : ProgramColors.wrongColor, item);
+                WriteAtisRow("Frage " + i, item.bestanden == 1 ? "Richtig" : "Falsch", item.bestanden == 1 ? ProgramColors.correctColor : ProgramColors.wrongColor, item);
             }
             Write("");
             if (pc.atistests != null)
-                Write2("Ergebnis", pc.atisbestanden == bestandenstatus.bestanden ? "Bestanden" : "Nicht bestanden", pc.atisbestanden == bestandenstatus.bestanden ? ProgramColors.correctColor : ProgramColors.wrongColor);
+                WriteColored("Ergebnis", pc.atisbestanden == bestandenstatus.bestanden ? "Bestanden" : "Nicht bestanden", pc.atisbestanden == bestandenstatus.bestanden ? ProgramColors.correctColor : ProgramColors.wrongColor);
             Write("");
         }
         Write("NOTAM Übersetzung: ", pc.notambestanden == bestandenstatus.nichtdurchgefuert ? "Nicht durchgeführt" : "1 Übersetzung");
@@ -120,14 +120,14 @@ public class PruefungResultScript : MonoBehaviour
         // notamtest is set inside this block.
         if (pc.notambestanden != bestandenstatus.nichtdurchgefuert)
         {
-            Write5("Übersetzung ", pc.notamtest.bestanden == 1 ? "Richtig" : "Falsch", pc.notamtest.bestanden == 1 ? ProgramColors.correctColor : ProgramColors.wrongColor, pc.notamtest);
-            Write2("Ergebnis", pc.notambestanden == bestandenstatus.bestanden ? "Bestanden" : "Nicht bestanden", pc.notambestanden == bestandenstatus.bestanden ? ProgramColors.correctColor : ProgramColors.wrongColor);
+            WriteNotamRow("Übersetzung ", pc.notamtest.bestanden == 1 ? "Richtig" : "Falsch", pc.notamtest.bestanden == 1 ? ProgramColors.correctColor : ProgramColors.wrongColor, pc.notamtest);
+            WriteColored("Ergebnis", pc.notambestanden == bestandenstatus.bestanden ? "Bestanden" : "Nicht bestanden", pc.notambestanden == bestandenstatus.bestanden ? ProgramColors.correctColor : ProgramColors.wrongColor);
             Write("");
         }
         Write("Persönliches Gespräch: ", pc.persgespbestanden == bestandenstatus.nichtdurchgefuert ? "Nicht durchgeführt" : "1 Persönliches Gespräch");
         if (pc.persgespbestanden != bestandenstatus.nichtdurchgefuert)
         {
-            Write2("Ergebnis", pc.persgespbestanden == bestandenstatus.bestanden ? "Bestanden" : "Nicht bestanden", pc.persgespbestanden == bestandenstatus.bestanden ? ProgramColors.correctColor : ProgramColors.wrongColor);
+            WriteColored("Ergebnis", pc.persgespbestanden == bestandenstatus.bestanden ? "Bestanden" : "Nicht bestanden", pc.persgespbestanden == bestandenstatus.bestanden ? ProgramColors.correctColor : ProgramColors.wrongColor);
         }
 
         // Defers the scroll reset to Update.
@@ -138,7 +138,7 @@ public class PruefungResultScript : MonoBehaviour
     /// Two-column row with a white label and a value in the given colour; bold applies to the value
     /// only.
     /// </summary>
-    void Write2(string text1,string text2, Color32 color, bool bold = false)
+    void WriteColored(string text1,string text2, Color32 color, bool bold = false)
     {
 
         GameObject lineprefab = Instantiate(Line2Prefab);
@@ -185,7 +185,7 @@ public class PruefungResultScript : MonoBehaviour
     /// Clickable multiple choice row. It gets the question data, the description window, this
     /// object and the exam mode so it can open the details.
     /// </summary>
-    void Write3(string text1, string text2, Color32 color,mcpruefungdetails data)
+    void WriteMultipleChoiceRow(string text1, string text2, Color32 color,mcpruefungdetails data)
     {
         GameObject lineprefab = Instantiate(LineButtonPrefab);
         lineprefab.GetComponent<LineButtonScript>().SetContent(text1, text2, ProgramColors.LineWhiteColor, color, FontStyle.Normal, FontStyle.Normal,data,MultipleChoiceDescriptionWindow,gameObject,_LBAMode);
@@ -196,7 +196,7 @@ public class PruefungResultScript : MonoBehaviour
     /// <summary>
     /// Clickable ATIS row that opens AtisDescriptionWindow with the question data.
     /// </summary>
-    void Write4(string text1, string text2, Color32 color, atispruefungdetails data)
+    void WriteAtisRow(string text1, string text2, Color32 color, atispruefungdetails data)
     {
         GameObject lineprefab = Instantiate(LineButtonPrefab2);
         lineprefab.GetComponent<LineButton2Script>().SetContent(text1, text2, ProgramColors.LineWhiteColor, color, FontStyle.Normal, FontStyle.Normal, data, AtisDescriptionWindow, gameObject);
@@ -207,7 +207,7 @@ public class PruefungResultScript : MonoBehaviour
     /// <summary>
     /// Clickable NOTAM row that opens NotamDescriptionWindow with the translation data.
     /// </summary>
-    void Write5(string text1, string text2, Color32 color, notampruefungdetails data)
+    void WriteNotamRow(string text1, string text2, Color32 color, notampruefungdetails data)
     {
         GameObject lineprefab = Instantiate(LineButtonPrefab3);
         lineprefab.GetComponent<LineButton3Script>().SetContent(text1, text2, ProgramColors.LineWhiteColor, color, FontStyle.Normal, FontStyle.Normal, data, NotamDescriptionWindow, gameObject);
